@@ -1,0 +1,11 @@
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Web.UI.HtmlControls;
+
+public partial class management_cdslHolding_frmPhone : System.Web.UI.Page
+{
+
+}
