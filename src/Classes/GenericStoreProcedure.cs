@@ -1,0 +1,44 @@
+using System;
+using System.Configuration;
+using System.Data;
+using System.Data.SqlClient;
+
+/// <summary>Runs a stored procedure from "name|type|size|value|direction" parameter strings.</summary>
+public class GenericStoreProcedure
+{
+    public enum ParamDBType { NVARCHAR, VARCHAR, CHAR, INT, BIGINT, DECIMAL, DATETIME, BIT }
+    public enum ParamType { In, Out }
+
+    SqlCommand command;
+
+    /// <summary>Builds the procedure call with its parameters, ready for Procedure_DataTable.</summary>
+    public SqlCommand PrepareExecuteSpContent(string[] strSqlParameterInfo, string procedureName)
+    {
+        command = new SqlCommand(procedureName);
+        command.CommandType = CommandType.StoredProcedure;
+        foreach (string info in strSqlParameterInfo)
+        {
+            string[] part = info.Split('|');
+            SqlDbType dbType = (SqlDbType)Enum.Parse(typeof(SqlDbType), part[1], true);
+            SqlParameter parameter = new SqlParameter("@" + part[0], dbType, Convert.ToInt32(part[2]));
+            parameter.Direction = part[4] == ParamType.Out.ToString() ? ParameterDirection.Output : ParameterDirection.Input;
+            parameter.Value = part[3];
+            command.Parameters.Add(parameter);
+        }
+        return command;
+    }
+
+    public DataTable Procedure_DataTable(string[] strSqlParameterInfo, string procedureName)
+    {
+        if (command == null || command.CommandText != procedureName)
+            PrepareExecuteSpContent(strSqlParameterInfo, procedureName);
+        using (SqlConnection con = new SqlConnection(ConfigurationManager.AppSettings["DBConnectionDefault"]))
+        using (SqlDataAdapter da = new SqlDataAdapter(command))
+        {
+            command.Connection = con;
+            DataTable dt = new DataTable();
+            da.Fill(dt);
+            return dt;
+        }
+    }
+}

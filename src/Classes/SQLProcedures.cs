@@ -1,0 +1,26 @@
+using System;
+using System.Configuration;
+using System.Data;
+using System.Data.SqlClient;
+
+/// <summary>Runs a stored procedure from parallel arrays of names, types (V text, I integer, D decimal) and values.</summary>
+public static class SQLProcedures
+{
+    public static DataTable SelectProcedureArr(string procedureName, string[] names, string[] types, string[] values)
+    {
+        using (SqlConnection con = new SqlConnection(ConfigurationManager.AppSettings["DBConnectionDefault"]))
+        using (SqlCommand cmd = new SqlCommand(procedureName, con))
+        using (SqlDataAdapter da = new SqlDataAdapter(cmd))
+        {
+            cmd.CommandType = CommandType.StoredProcedure;
+            for (int i = 0; i < names.Length && names[i] != null; i++)
+            {
+                SqlDbType type = types[i] == "I" ? SqlDbType.Int : types[i] == "D" ? SqlDbType.Decimal : SqlDbType.VarChar;
+                cmd.Parameters.Add("@" + names[i], type).Value = string.IsNullOrEmpty(values[i]) ? (object)DBNull.Value : values[i];
+            }
+            DataTable dt = new DataTable();
+            da.Fill(dt);
+            return dt;
+        }
+    }
+}

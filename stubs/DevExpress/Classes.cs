@@ -1,0 +1,74 @@
+// Stand-in for DevExpress ASP.NET controls (commercial; no registry serves them): the callback
+// plumbing and client script that the stand-in controls share. Built on System.Web's own controls.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Web.Script.Serialization;
+using System.Web.UI;
+
+namespace DevExpress.Web.ASPxClasses
+{
+    public class CallbackEventArgsBase : EventArgs
+    {
+        public CallbackEventArgsBase(string parameter) { Parameter = parameter; }
+        public string Parameter { get; private set; }
+    }
+
+    public delegate void CallbackEventHandlerBase(object source, CallbackEventArgsBase e);
+
+    public class ClientSideEvents
+    {
+        public string EndCallback { get; set; }
+        public string SelectedIndexChanged { get; set; }
+        public string DateChanged { get; set; }
+        public string Init { get; set; }
+
+        internal string ToScript()
+        {
+            var parts = new List<string>();
+            if (!string.IsNullOrEmpty(EndCallback)) parts.Add("EndCallback:" + EndCallback);
+            if (!string.IsNullOrEmpty(SelectedIndexChanged)) parts.Add("SelectedIndexChanged:" + SelectedIndexChanged);
+            if (!string.IsNullOrEmpty(DateChanged)) parts.Add("DateChanged:" + DateChanged);
+            if (!string.IsNullOrEmpty(Init)) parts.Add("Init:" + Init);
+            return "{" + string.Join(",", parts) + "}";
+        }
+    }
+
+    // The client side: each control gets a global object named by ClientInstanceName (or its ClientID);
+    // PerformCallback(arg) posts the form's current values as an ASP.NET client callback, and the answer
+    // "json of JS properties|new html" replaces the control's element, sets the properties and raises EndCallback.
+    public static class DxClient
+    {
+        const string Script = @"var dx={obj:function(n,id,uid,ev){var o={id:id,uid:uid,
+PerformCallback:function(a){dx.cb(this,a);},
+el:function(){return document.getElementById(this.id);},
+GetValue:function(){var e=this.el();return e?e.value:null;},
+SetValue:function(v){var e=this.el();if(e)e.value=v;},
+GetText:function(){var e=this.el();return e&&e.options?(e.selectedIndex<0?'':e.options[e.selectedIndex].text):(e?e.value:'');},
+GetSelectedIndex:function(){var e=this.el();return e?e.selectedIndex:-1;},
+SetSelectedIndex:function(i){var e=this.el();if(e)e.selectedIndex=i;}};
+for(var k in ev)o[k]=ev[k];window[n]=o;if(o.Init)o.Init(o,{});return o;},
+cb:function(o,a){if(typeof(WebForm_InitCallback)=='function'){__theFormPostData='';__theFormPostCollection=[];WebForm_InitCallback();}
+WebForm_DoCallback(o.uid,a,function(r){var i=r.indexOf('|'),p=JSON.parse(r.substr(0,i)),e=o.el();if(e)e.outerHTML=r.substr(i+1);
+for(var k in p)o[k]=p[k];if(o.EndCallback)o.EndCallback(o,{});},null,null,true);}};";
+
+        public static void Register(Control control, string clientInstanceName, ClientSideEvents events)
+        {
+            Page page = control.Page;
+            page.ClientScript.RegisterClientScriptBlock(typeof(DxClient), "dx", Script, true);
+            if (control is ICallbackEventHandler)
+                page.ClientScript.GetCallbackEventReference(control, "a", "dx", "null");
+            string name = string.IsNullOrEmpty(clientInstanceName) ? control.ClientID : clientInstanceName;
+            page.ClientScript.RegisterStartupScript(typeof(DxClient), control.ClientID,
+                "dx.obj('" + name + "','" + control.ClientID + "','" + control.UniqueID + "'," + (events ?? new ClientSideEvents()).ToScript() + ");", true);
+        }
+
+        public static string CallbackResult(Control control, Dictionary<string, object> properties)
+        {
+            var html = new StringWriter();
+            control.RenderControl(new HtmlTextWriter(html));
+            return new JavaScriptSerializer().Serialize(properties) + "|" + html;
+        }
+    }
+}
