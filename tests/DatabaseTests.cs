@@ -60,7 +60,7 @@ public class DatabaseTests
         Assert.Equal("2", Scalar("select n from (select 2 as n) as t where n in (select top 1 m from (select 2 as m union select 3) as u order by m)"));
         Assert.Equal("1,234,567.50", Scalar("select convert(varchar, cast(1234567.5 as money), 1)"));
         Assert.Equal("05 Mar 26", Scalar("select convert(varchar(9), cast('2026-03-05' as date), 6)"));
-        Assert.Equal("Mar 05 2026 02:07PM", Scalar("select convert(varchar(20), cast('2026-03-05 14:07:09' as timestamp), 100)"));
+        Assert.Equal("Mar  5 2026  2:07PM", Scalar("select convert(varchar(20), cast('2026-03-05 14:07:09' as timestamp), 100)"));
         Assert.Equal("05 Mar 2026 14:07:09:000", Scalar("select convert(varchar(30), cast('2026-03-05 14:07:09' as timestamp), 113)"));
         Assert.Equal("a-b", Scalar("select isnull(null, 'a') + '-' + isnull('b', 'c')"));
         Assert.Equal("12", Scalar("select cast(@n as int) + 5", ("@n", 7)));

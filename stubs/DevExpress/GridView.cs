@@ -132,6 +132,9 @@ namespace DevExpress.Web.ASPxGridView
         protected override void PerformSelect()
         {
             if (BeforePerformDataSelect != null) BeforePerformDataSelect(this, EventArgs.Empty);
+            // As on .NET (not Mono), a SqlDataSource without a select command selects nothing.
+            var sql = DataSourceID == "" ? null : GetDataSource() as SqlDataSource;
+            if (sql != null && string.IsNullOrEmpty(sql.SelectCommand)) { PerformDataBinding(null); return; }
             base.PerformSelect();
         }
         protected override void PerformDataBinding(IEnumerable data)

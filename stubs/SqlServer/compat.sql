@@ -26,7 +26,8 @@ create or replace function tsql_convert(type text, value money, style int) retur
 create or replace function tsql_convert(type text, value timestamp, style int) returns text language sql immutable as $$
     select tsql_cut(type, case style
         when 6 then to_char(value, 'DD Mon YY')
-        when 100 then to_char(value, 'Mon DD YYYY HH12:MIAM')
+        when 100 then to_char(value, 'Mon ') || lpad(to_char(value, 'FMDD'), 2) || to_char(value, ' YYYY ')
+            || lpad(to_char(value, 'FMHH12'), 2) || to_char(value, ':MIAM')
         when 113 then to_char(value, 'DD Mon YYYY HH24:MI:SS:MS')
         else to_char(value, 'YYYY-MM-DD HH24:MI:SS') end) $$;
 
