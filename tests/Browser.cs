@@ -44,22 +44,36 @@ public class Browser
     // The values the form would post now: hidden and text inputs, ticked boxes, selected options.
     Dictionary<string, string> Fields(Dictionary<string, string> overrides)
     {
+        var fields = FormValues(Html);
+        foreach (var pair in overrides ?? new()) if (pair.Value == null) fields.Remove(pair.Key); else fields[pair.Key] = pair.Value;
+        return fields;
+    }
+
+    public static Dictionary<string, string> FormValues(string html)
+    {
         var fields = new Dictionary<string, string>();
-        foreach (Match input in Regex.Matches(Html, "<input[^>]*>"))
+        foreach (Match input in Regex.Matches(html, "<input[^>]*>"))
         {
             string name = Attribute(input.Value, "name"), type = Attribute(input.Value, "type") ?? "text";
             if (name == null || type == "submit" || type == "button" || type == "image") continue;
             if ((type == "checkbox" || type == "radio") && !input.Value.Contains("checked")) continue;
             fields[name] = WebUtility.HtmlDecode(Attribute(input.Value, "value") ?? (type == "checkbox" ? "on" : ""));
         }
-        foreach (Match select in Regex.Matches(Html, "<select[^>]*name=\"([^\"]+)\"[^>]*>(.*?)</select>", RegexOptions.Singleline))
+        foreach (Match select in Regex.Matches(html, "<select[^>]*name=\"([^\"]+)\"[^>]*>(.*?)</select>", RegexOptions.Singleline))
         {
             var option = Regex.Match(select.Groups[2].Value, "<option[^>]*selected[^>]*>");
             if (!option.Success) option = Regex.Match(select.Groups[2].Value, "<option[^>]*>");
             if (option.Success) fields[select.Groups[1].Value] = WebUtility.HtmlDecode(Attribute(option.Value, "value"));
         }
-        foreach (var pair in overrides ?? new()) if (pair.Value == null) fields.Remove(pair.Key); else fields[pair.Key] = pair.Value;
         return fields;
+    }
+
+    // A grid's data rows (the first grid, or the one whose id is given) as "|cell|cell|".
+    public static List<string> Rows(string html, string grid = null)
+    {
+        if (grid != null) html = Regex.Match(html, "id=\"" + grid + "\".*?</table>", RegexOptions.Singleline).Value;
+        return Regex.Matches(html, "<tr class=\"dxgvDataRow\"[^>]*>(.*?)</tr>", RegexOptions.Singleline)
+            .Select(row => "|" + string.Concat(Regex.Matches(row.Groups[1].Value, "<td>(.*?)</td>").Select(c => WebUtility.HtmlDecode(Regex.Replace(c.Groups[1].Value, "<[^>]+>", "")) + "|"))).ToList();
     }
 
     static string Attribute(string tag, string name)

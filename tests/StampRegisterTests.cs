@@ -40,16 +40,13 @@ public class StampRegisterTests
         return browser.Callback(grid, argument, fields);
     }
 
-    static List<string> Rows(string html) =>
-        Regex.Matches(html, "<tr class=\"dxgvDataRow\"[^>]*>(.*?)</tr>").Select(m => Regex.Replace(m.Groups[1].Value, "<[^>]+>", "|")).ToList();
-
     [Fact]
     public void ExchangeRegisterOfADateWithNetTotal()
     {
         Summary(Client("Anil"), "Exch", 10.4m, 10m);
         Summary(Client("Bina"), "Exch", 5.6m, 6m);
         string html = Grid("StampRegisterGrid", "Exch");
-        var rows = Rows(html);
+        var rows = Browser.Rows(html);
         Assert.Equal(2, rows.Count);
         Assert.Contains("Anil  Shah", rows[0]);
         Assert.Contains("Bina  Shah", rows[1]);
@@ -61,7 +58,7 @@ public class StampRegisterTests
     {
         Summary(Client("Chetan"), "Prov", 7m, 7m);
         string html = Grid("StampRegisterGrid", "Prov");
-        Assert.Single(Rows(html));
+        Assert.Single(Browser.Rows(html));
         Assert.Contains("Chetan", html);
         Assert.Contains("Total   7.00", html);
     }
@@ -94,9 +91,9 @@ public class StampRegisterTests
         Summary(differs, "Exch", 9m, 9m);
         Summary(differs, "Prov", 5m, 5m);
         string all = Grid("StampRegister", "Comp");
-        Assert.Equal(2, Rows(all).Count);
+        Assert.Equal(2, Browser.Rows(all).Count);
         string diff = Grid("StampRegister", "Comp", diff: true);
-        var row = Assert.Single(Rows(diff));
+        var row = Assert.Single(Browser.Rows(diff));
         Assert.Contains("Farid", row);
         Assert.Contains("|4.0000|", row);
     }
@@ -110,16 +107,16 @@ public class StampRegisterTests
         Assert.Contains("StampRegisterGrid$FR$name", html);
         var state = new Dictionary<string, string> { ["StampRegisterGrid$ST"] = "F", ["StampRegisterGrid$FR$name"] = "Hari" };
         string filtered = Grid("StampRegisterGrid", "Exch", "DXFILTER", more: state);
-        Assert.Contains("Hari", Assert.Single(Rows(filtered)));
+        Assert.Contains("Hari", Assert.Single(Browser.Rows(filtered)));
         Assert.Contains("Total   2.00", filtered);
-        Assert.Equal(2, Rows(Grid("StampRegisterGrid", "Exch", "All", more: state)).Count);
+        Assert.Equal(2, Browser.Rows(Grid("StampRegisterGrid", "Exch", "All", more: state)).Count);
     }
 
     [Fact]
     public void ADateWithNoStampsGivesAnEmptyGrid()
     {
         Summary(Client("Indu"), "Exch", 1m, 1m);
-        Assert.Empty(Rows(Grid("StampRegisterGrid", "Exch", day: date.AddDays(-1))));
+        Assert.Empty(Browser.Rows(Grid("StampRegisterGrid", "Exch", day: date.AddDays(-1))));
     }
 
     [Fact]
@@ -130,6 +127,6 @@ public class StampRegisterTests
         Summary(Client("Zero"), "Exch", 0m, 0m);
         Summary(Client("OtherCompany"), "Exch", 2m, 2m, companyId: Db.Unique("C"));
         Summary(Client("OtherSegment"), "Exch", 2m, 2m, segment: 2);
-        Assert.Contains("Kept", Assert.Single(Rows(Grid("StampRegisterGrid", "Exch"))));
+        Assert.Contains("Kept", Assert.Single(Browser.Rows(Grid("StampRegisterGrid", "Exch"))));
     }
 }

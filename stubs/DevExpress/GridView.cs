@@ -14,6 +14,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using DevExpress.Web.ASPxClasses;
 using DevExpress.Web.Data;
+using DevExpress.Web.ASPxEditors;
 
 namespace DevExpress.Web.ASPxGridView
 {
@@ -32,7 +33,25 @@ namespace DevExpress.Web.ASPxGridView
     }
     public class GridViewDataTextColumn : GridViewDataColumn { }
     public class GridViewDataDateColumn : GridViewDataColumn { }
-    public class GridViewCommandColumn : GridViewColumn { }
+    public class ComboBoxProperties
+    {
+        readonly ListEditItemCollection items = new ListEditItemCollection();
+        public string DataSourceID { get; set; }
+        public string TextField { get; set; }
+        public string ValueField { get; set; }
+        [PersistenceMode(PersistenceMode.InnerProperty)] public ListEditItemCollection Items { get { return items; } }
+    }
+    // Its editor offers the items, or the rows of its data source; the value posted is the item's value.
+    public class GridViewDataComboBoxColumn : GridViewDataColumn
+    {
+        readonly ComboBoxProperties properties = new ComboBoxProperties();
+        [PersistenceMode(PersistenceMode.InnerProperty)] public ComboBoxProperties PropertiesComboBox { get { return properties; } }
+    }
+    public class GridViewCommandColumn : GridViewColumn
+    {
+        public bool ShowEditButton { get; set; }
+        public bool ShowNewButton { get; set; }
+    }
 
     public class GridViewSettings { public bool ShowFilterRow { get; set; } public bool ShowFooter { get; set; } }
     public class GridViewSettingsDetail { public bool ShowDetailRow { get; set; } }
@@ -249,7 +268,7 @@ namespace DevExpress.Web.ASPxGridView
             w.Write("<input type=\"hidden\" name=\"" + UniqueID + "$ST\" value=\"" + state + "\" />");
             w.Write("<table class=\"dxgvTable\"><tr class=\"dxgvHeader\">");
             if (settingsDetail.ShowDetailRow) w.Write("<th></th>");
-            if (command) w.Write("<th></th>");
+            if (command) w.Write("<th>" + (columns.OfType<GridViewCommandColumn>().First().ShowNewButton ? Link("New", "DXADDNEW") : "") + "</th>");
             foreach (var c in cols) w.Write("<th>" + HttpUtility.HtmlEncode(c.Caption ?? c.FieldName) + "</th>");
             w.Write("</tr>");
             if (settings.ShowFilterRow)
@@ -322,9 +341,91 @@ namespace DevExpress.Web.ASPxGridView
             return e.Text;
         }
 
-        // Edit rows: filled in by the product details issue.
-        void RenderCommandCell(HtmlTextWriter w, int index) { w.Write("<td></td>"); }
-        void RenderEditRow(HtmlTextWriter w, List<GridViewDataColumn> cols, string[] row, bool command) { }
-        void HandleEditCallback(string argument) { }
+        // Edit rows: the command column's links ask for an edit row or a new row by callback; Update posts
+        // its editors' values to RowUpdating (Keys by KeyFieldName) or RowInserting.
+        string Link(string text, string argument)
+        {
+            return "<a href=\"javascript:dx.cb(window['" + (ClientInstanceName ?? ClientID) + "'],'" + argument + "')\">" + text + "</a> ";
+        }
+        void RenderCommandCell(HtmlTextWriter w, int index)
+        {
+            var command = columns.OfType<GridViewCommandColumn>().First();
+            w.Write("<td>" + (command.ShowEditButton ? Link("Edit", "DXSTARTEDIT:" + index) : "") + "</td>");
+        }
+        void RenderEditRow(HtmlTextWriter w, List<GridViewDataColumn> cols, string[] row, bool command)
+        {
+            w.Write("<tr class=\"dxgvEditingRow\">");
+            if (settingsDetail.ShowDetailRow) w.Write("<td></td>");
+            w.Write("<td>" + Link("Update", "DXUPDATE") + Link("Cancel", "DXCANCEL") + "</td>");
+            foreach (var c in cols)
+            {
+                string value = row == null ? "" : Cell(row, c.FieldName);
+                string name = UniqueID + "$E$" + c.FieldName;
+                if (c.ReadOnly) { w.Write("<td>" + HttpUtility.HtmlEncode(value) + "</td>"); continue; }
+                WebControl editor;
+                var combo = c as GridViewDataComboBoxColumn;
+                if (combo != null)
+                {
+                    var list = new DropDownList();
+                    foreach (ListEditItem item in ComboItems(combo.PropertiesComboBox))
+                        list.Items.Add(new ListItem(item.Text, Convert.ToString(item.Value)) { Selected = item.Text == value || Convert.ToString(item.Value) == value });
+                    editor = list;
+                }
+                else editor = new TextBox { Text = value };
+                if (CellEditorInitialize != null) CellEditorInitialize(this, new ASPxGridViewEditorEventArgs(c, editor, value));
+                w.Write("<td>");
+                if (editor is DropDownList)
+                {
+                    w.Write("<select name=\"" + name + "\">");
+                    foreach (ListItem item in ((DropDownList)editor).Items)
+                        w.Write("<option value=\"" + HttpUtility.HtmlAttributeEncode(item.Value) + "\"" + (item.Selected ? " selected=\"selected\"" : "") + ">" + HttpUtility.HtmlEncode(item.Text) + "</option>");
+                    w.Write("</select>");
+                }
+                else w.Write("<input type=\"text\" name=\"" + name + "\" value=\"" + HttpUtility.HtmlAttributeEncode(((TextBox)editor).Text) + "\" />");
+                w.Write("</td>");
+            }
+            w.Write("</tr>");
+        }
+        List<ListEditItem> ComboItems(ComboBoxProperties properties)
+        {
+            var items = new List<ListEditItem>(properties.Items);
+            if (string.IsNullOrEmpty(properties.DataSourceID)) return items;
+            var source = (IDataSource)(NamingContainer.FindControl(properties.DataSourceID) ?? Page.FindControl(properties.DataSourceID));
+            source.GetView("").Select(DataSourceSelectArguments.Empty, data =>
+            {
+                foreach (object row in data)
+                    items.Add(new ListEditItem(Convert.ToString(DataBinder.Eval(row, properties.TextField)), DataBinder.Eval(row, properties.ValueField)));
+            });
+            return items;
+        }
+        void HandleEditCallback(string argument)
+        {
+            if (argument.StartsWith("DXSTARTEDIT:")) editRow = argument.Substring(12);
+            else if (argument == "DXADDNEW") editRow = "new";
+            else if (argument == "DXCANCEL") editRow = null;
+            else if (argument == "DXUPDATE" && editRow != null)
+            {
+                var form = Context.Request.Form;
+                var values = new OrderedDictionary(StringComparer.OrdinalIgnoreCase);
+                foreach (var c in DataColumns().Where(c => !c.ReadOnly))
+                {
+                    string value = form[UniqueID + "$E$" + c.FieldName];
+                    values[c.FieldName] = string.IsNullOrEmpty(value) ? null : value;
+                }
+                if (editRow == "new")
+                {
+                    var e = new ASPxDataInsertingEventArgs();
+                    foreach (DictionaryEntry v in values) e.NewValues[v.Key] = v.Value;
+                    if (RowInserting != null) RowInserting(this, e);
+                }
+                else
+                {
+                    var e = new ASPxDataUpdatingEventArgs();
+                    e.Keys[KeyFieldName] = Cell(rows[int.Parse(editRow)], KeyFieldName);
+                    foreach (DictionaryEntry v in values) e.NewValues[v.Key] = v.Value;
+                    if (RowUpdating != null) RowUpdating(this, e);
+                }
+            }
+        }
     }
 }

@@ -108,6 +108,7 @@ static class TSql
     public static string Spelling(string name, string sql)
     {
         if (name == "?column?") return "";
+        if (name != name.ToLowerInvariant()) return name;
         var m = Regex.Match(sql, @"\b" + Regex.Escape(name) + @"\b", RegexOptions.IgnoreCase);
         return m.Success ? m.Value : name;
     }
