@@ -28,7 +28,8 @@ create table if not exists tbl_master_contact (
     cnt_firstname varchar(50),
     cnt_middlename varchar(50),
     cnt_lastname varchar(50),
-    cnt_ucc varchar(20)
+    cnt_ucc varchar(20),
+    cnt_stpprovider varchar(1)
 );
 
 -- Stamp duty: per client and date (summary) and per security (detail), exchange (Exch) or provisional (Prov).
@@ -169,3 +170,85 @@ begin
     end if;
     return next result;
 end $$;
+
+-- Contract notes of a settlement, their trades, and the STP files made of them.
+create table if not exists master_settlements (
+    settlements_number varchar(7),
+    settlements_typesuffix varchar(1),
+    settlements_finyear varchar(10),
+    settlements_startdatetime timestamp
+);
+create table if not exists trans_contractnotes (
+    contractnotes_id serial primary key,
+    contractnotes_customerid varchar(10),
+    contractnotes_number varchar(20),
+    contractnotes_settlementnumber varchar(7),
+    contractnotes_settlementtype varchar(1),
+    contractnotes_finyear varchar(10),
+    contractnotes_companyid varchar(10),
+    contractnotes_segmentid int,
+    contractnotes_status varchar(1),
+    contractnotes_stptype varchar(1),
+    contractnotes_stpgeneratedby int,
+    contractnotes_stpgeneratedatetime timestamp
+);
+create table if not exists trans_contracttrades (
+    ct_contractnumber varchar(20),
+    ct_customerid varchar(10),
+    ct_security varchar(50),
+    ct_buysell varchar(1),
+    ct_quantity int,
+    ct_price numeric(18,4)
+);
+create table if not exists trans_exportfiles (
+    exportfiles_id serial primary key,
+    exportfiles_segid int,
+    exportfiles_type varchar(20),
+    exportfiles_name varchar(200),
+    exportfiles_userid int,
+    exportfiles_batchnumber varchar(20),
+    exportfiles_path varchar(300),
+    exportfiles_datetime timestamp default localtimestamp
+);
+create sequence if not exists stp_batch;
+
+-- A client's STP file for the contract notes given (comma-separated): first its name, date and batch,
+-- then its lines, one row a line: FT-ISO15022 (0) and STeADY (2) as text, NSEiT (1) as numbered fields.
+create or replace function sp_stpfiles(segment int, companytid varchar, settno varchar, exporttype varchar, cntrno varchar,
+    client varchar, finyear varchar, "date" varchar) returns setof refcursor language plpgsql as $$
+declare head refcursor := 'stp_head'; lines refcursor := 'stp_lines';
+begin
+    open head for select case exporttype when '0' then 'FTISO' when '1' then 'NSEIT' else 'STEADY' end || '_' || client || '_'
+        || replace(cntrno, ',', '_') as "FILENAME1", to_char(cast("date" as timestamp), 'DDMMYYYY') as "FILEDATE", nextval('stp_batch') as "BatchNumber";
+    return next head;
+    create temp table if not exists stp_trades (note varchar, security varchar, buysell varchar, quantity int, price numeric) on commit drop;
+    insert into stp_trades select n.contractnotes_number, t.ct_security, t.ct_buysell, t.ct_quantity, t.ct_price
+        from trans_contractnotes n join trans_contracttrades t on t.ct_contractnumber = n.contractnotes_number and t.ct_customerid = n.contractnotes_customerid
+        where n.contractnotes_number = any(string_to_array(cntrno, ',')) and n.contractnotes_customerid = client
+          and n.contractnotes_settlementnumber = left(settno, 7) and n.contractnotes_settlementtype = substr(settno, 8, 1)
+          and n.contractnotes_companyid = companytid and n.contractnotes_segmentid = segment and n.contractnotes_finyear = finyear;
+    if exporttype = '1' then
+        open lines for select 0 as linenumber, client as "Client", note as "ContractNote", security as "Security", buysell as "BuySell",
+            quantity as "Quantity", price as "Price" from stp_trades order by note, security;
+    elsif exporttype = '0' then
+        open lines for select line as "Line" from (
+            select note, 0 as part, '' as security, ':16R:GENL' as line from stp_trades group by note
+            union all select note, 1, '', ':20C::SEME//' || note from stp_trades group by note
+            union all select note, 2, '', ':98A::TRAD//' || to_char(cast("date" as timestamp), 'YYYYMMDD') from stp_trades group by note
+            union all select note, 3, security, ':35B:' || security || ' :36B::CONF//UNIT/' || quantity || ' :90B::DEAL//ACTU/INR' || price
+                || ' :22H::BUSE//' || case buysell when 'B' then 'BUYI' else 'SELL' end from stp_trades
+            union all select note, 4, '', ':16S:GENL' from stp_trades group by note) as l order by note, part, security;
+    else
+        open lines for select line as "Line" from (
+            select note, 0 as part, '' as security, 'CNH|' || client || '|' || note || '|' || to_char(cast("date" as timestamp), 'DD/MM/YYYY') as line
+                from stp_trades group by note
+            union all select note, 1, security, 'CNT|' || security || '|' || buysell || '|' || quantity || '|' || price from stp_trades) as l
+        order by note, part, security;
+    end if;
+    return next lines;
+end $$;
+
+create or replace function sp_insert_exportfiles(segid int, file_type varchar, file_name varchar, userid int, batch_number varchar,
+    file_path varchar) returns void language sql as $$
+    insert into trans_exportfiles(exportfiles_segid, exportfiles_type, exportfiles_name, exportfiles_userid, exportfiles_batchnumber, exportfiles_path)
+    values (segid, file_type, file_name, userid, batch_number, file_path) $$;

@@ -10,6 +10,7 @@ public class Browser
     public string Html { get; private set; } = "";
     public string Url { get; private set; } = "";
     public HttpResponseMessage Response { get; private set; }
+    public int UserId { get; private set; }
 
     public string Get(string url) => Send(url, null);
 
@@ -96,7 +97,7 @@ public class Browser
         foreach (var pair in session) row[pair.Key] = pair.Value;
         int id = Convert.ToInt32(Db.Insert("tbl_master_user", row, "user_id"));
         foreach (var page in pages) Db.Insert("tbl_user_pages", new() { ["user_id"] = id, ["page_file"] = page });
-        var browser = new Browser();
+        var browser = new Browser { UserId = id };
         browser.Get("Login.aspx");
         browser.Click("btnLogin", new() { ["txtUserId"] = login, ["txtPassword"] = "pw" });
         return browser;

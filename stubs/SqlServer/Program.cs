@@ -138,7 +138,7 @@ class Session(TcpClient client, string postgres)
         string name = procedure.Replace("[", "").Replace("]", "");
         if (name.StartsWith("dbo.", StringComparison.OrdinalIgnoreCase)) name = name[4..];
         string arguments = string.Join(", ", parameters.Where(p => !p.Output)
-            .Select(p => p.Name.TrimStart('@') + " => " + TSql.Literal(p.Value)));
+            .Select(p => "\"" + p.Name.TrimStart('@').ToLowerInvariant() + "\" => " + TSql.Literal(p.Value)));
         Execute(reply, "select * from " + name + "(" + arguments + ")", parameters.Where(p => p.Output).Select(p => p.Name).ToList());
     }
 
