@@ -252,3 +252,135 @@ create or replace function sp_insert_exportfiles(segid int, file_type varchar, f
     file_path varchar) returns void language sql as $$
     insert into trans_exportfiles(exportfiles_segid, exportfiles_type, exportfiles_name, exportfiles_userid, exportfiles_batchnumber, exportfiles_path)
     values (segid, file_type, file_name, userid, batch_number, file_path) $$;
+
+-- Depository participants' charges: the main settings of a charge group or client at a DP, their log,
+-- and the charge lines (per codes: 1 unit, 2 ISIN, 3 instruction, 4 certificate, 5 day, 7 100 units, else month).
+create table if not exists tbl_master_companydp (
+    dp_dpid varchar(8) primary key,
+    dp_depository varchar(10)
+);
+create table if not exists master_chargegroup (
+    chargegroup_code varchar(10),
+    chargegroup_name varchar(100),
+    chargegroup_type int
+);
+create table if not exists master_cdslclients (
+    cdslclients_boid varchar(16) primary key,
+    cdslclients_firstholdername varchar(100)
+);
+create table if not exists master_nsdlclients (
+    nsdlclients_benaccountid bigint primary key,
+    nsdlclients_benfirstholdername varchar(100)
+);
+create table if not exists master_dpcharge (
+    dpcharge_code varchar(10) primary key,
+    dpcharge_name varchar(100)
+);
+create table if not exists config_dpchargemain (
+    dpchargemain_id bigserial primary key,
+    dpchargemain_dpid varchar(16),
+    dpchargemain_benacgrpid varchar(16),
+    dpchargemain_datefrom timestamp,
+    dpchargemain_dateto timestamp,
+    dpchargemain_acop numeric(18,2),
+    dpchargemain_docm numeric(18,2),
+    dpchargemain_amc numeric(18,2),
+    dpchargemain_amcapplicablefrom int,
+    dpchargemain_amcfrequency int,
+    dpchargemain_amccalculationbasis int,
+    dpchargemain_amcchargebasis int,
+    dpchargemain_inbk numeric(18,2),
+    dpchargemain_inbkapplicablefrom int,
+    dpchargemain_securitydeposit numeric(18,2),
+    dpchargemain_deposittype int,
+    dpchargemain_billingcycle int,
+    dpchargemain_minbillamount numeric(18,2),
+    dpchargemain_maxbillamount numeric(18,2),
+    dpchargemain_servtaxbasis int,
+    dpchargemain_billingday int,
+    dpchargemain_paymentdueday int,
+    dpchargemain_delaycharge numeric(18,2),
+    dpchargemain_trnrndoff int,
+    dpchargemain_netrndoff int,
+    dpchargemain_createuser int,
+    dpchargemain_createdatetime timestamp,
+    dpchargemain_modifyuser int,
+    dpchargemain_modifydatetime timestamp,
+    dpchargemain_krac numeric(18,2),
+    dpchargemain_sett numeric(18,2)
+);
+create table if not exists config_dpchargemain_log (like config_dpchargemain);
+alter table config_dpchargemain_log add column if not exists dpchargemain_status varchar(1);
+create table if not exists config_dpchargedetail (
+    dpchargedetail_id serial primary key,
+    dpchargedetail_mainid bigint,
+    dpchargedetail_chargetype varchar(10),
+    dpchargedetail_fixedamount numeric(18,2) default 0,
+    dpchargedetail_faper int,
+    dpchargedetail_rate numeric(18,6) default 0,
+    dpchargedetail_rateper int,
+    dpchargedetail_minamount numeric(18,2) default 0,
+    dpchargedetail_minamountper int,
+    dpchargedetail_maxamount numeric(18,2) default 0,
+    dpchargedetail_maxamountper int
+);
+
+create or replace function dpchargemaininsert(dpchargemain_benacgrpid varchar, dpchargemain_dpid varchar, dpchargemain_datefrom varchar,
+    dpchargemain_acop varchar, dpchargemain_docm varchar, dpchargemain_amc varchar, dpchargemain_amcfrequency varchar,
+    dpchargemain_amccalculationbasis varchar, dpchargemain_amcchargebasis varchar, dpchargemain_inbk varchar,
+    dpchargemain_inbkapplicablefrom varchar, dpchargemain_amcapplicablefrom varchar, dpchargemain_trnrndoff varchar,
+    dpchargemain_netrndoff varchar, dpchargemain_securitydeposit varchar, dpchargemain_deposittype varchar,
+    dpchargemain_billingcycle varchar, dpchargemain_servtaxbasis varchar, dpchargemain_minbillamount varchar,
+    dpchargemain_maxbillamount varchar, dpchargemain_delaycharge varchar, dpchargemain_billingday varchar,
+    dpchargemain_paymentdueday varchar, dpchargemain_createuser varchar, dpchargemain_createdatetime varchar,
+    dpchargemain_modifyuser varchar, dpchargemain_kracharges varchar, dpchargemain_sett varchar, out resultid bigint)
+language sql as $$
+    insert into config_dpchargemain(dpchargemain_benacgrpid, dpchargemain_dpid, dpchargemain_datefrom, dpchargemain_acop, dpchargemain_docm,
+        dpchargemain_amc, dpchargemain_amcfrequency, dpchargemain_amccalculationbasis, dpchargemain_amcchargebasis, dpchargemain_inbk,
+        dpchargemain_inbkapplicablefrom, dpchargemain_amcapplicablefrom, dpchargemain_trnrndoff, dpchargemain_netrndoff,
+        dpchargemain_securitydeposit, dpchargemain_deposittype, dpchargemain_billingcycle, dpchargemain_servtaxbasis,
+        dpchargemain_minbillamount, dpchargemain_maxbillamount, dpchargemain_delaycharge, dpchargemain_billingday,
+        dpchargemain_paymentdueday, dpchargemain_createuser, dpchargemain_createdatetime, dpchargemain_modifyuser,
+        dpchargemain_krac, dpchargemain_sett)
+    values (dpchargemain_benacgrpid, dpchargemain_dpid, cast(nullif(dpchargemain_datefrom, '') as timestamp),
+        cast(nullif(dpchargemain_acop, '') as numeric), cast(nullif(dpchargemain_docm, '') as numeric), cast(nullif(dpchargemain_amc, '') as numeric),
+        cast(nullif(dpchargemain_amcfrequency, '') as int), cast(nullif(dpchargemain_amccalculationbasis, '') as int),
+        cast(nullif(dpchargemain_amcchargebasis, '') as int), cast(nullif(dpchargemain_inbk, '') as numeric),
+        cast(nullif(dpchargemain_inbkapplicablefrom, '') as int), cast(nullif(dpchargemain_amcapplicablefrom, '') as int),
+        cast(nullif(dpchargemain_trnrndoff, '') as int), cast(nullif(dpchargemain_netrndoff, '') as int),
+        cast(nullif(dpchargemain_securitydeposit, '') as numeric), cast(nullif(dpchargemain_deposittype, '') as int),
+        cast(nullif(dpchargemain_billingcycle, '') as int), cast(nullif(dpchargemain_servtaxbasis, '') as int),
+        cast(nullif(dpchargemain_minbillamount, '') as numeric), cast(nullif(dpchargemain_maxbillamount, '') as numeric),
+        cast(nullif(dpchargemain_delaycharge, '') as numeric), cast(nullif(dpchargemain_billingday, '') as int),
+        cast(nullif(dpchargemain_paymentdueday, '') as int), cast(nullif(dpchargemain_createuser, '') as int),
+        cast(nullif(dpchargemain_createdatetime, '') as timestamp), cast(nullif(dpchargemain_modifyuser, '') as int),
+        cast(nullif(dpchargemain_kracharges, '') as numeric), cast(nullif(dpchargemain_sett, '') as numeric))
+    returning dpchargemain_id $$;
+
+-- A client's own charge from the charge of dpchargemain_id: the main settings given, and that charge's lines copied.
+create or replace function dpchargemaininsertdetail(dpchargemain_benacgrpid varchar, dpchargemain_dpid varchar, dpchargemain_datefrom varchar,
+    dpchargemain_acop varchar, dpchargemain_docm varchar, dpchargemain_amc varchar, dpchargemain_amcfrequency varchar,
+    dpchargemain_amccalculationbasis varchar, dpchargemain_amcchargebasis varchar, dpchargemain_inbk varchar,
+    dpchargemain_inbkapplicablefrom varchar, dpchargemain_amcapplicablefrom varchar, dpchargemain_trnrndoff varchar,
+    dpchargemain_netrndoff varchar, dpchargemain_securitydeposit varchar, dpchargemain_deposittype varchar,
+    dpchargemain_billingcycle varchar, dpchargemain_servtaxbasis varchar, dpchargemain_minbillamount varchar,
+    dpchargemain_maxbillamount varchar, dpchargemain_delaycharge varchar, dpchargemain_billingday varchar,
+    dpchargemain_paymentdueday varchar, dpchargemain_createuser varchar, dpchargemain_createdatetime varchar,
+    dpchargemain_modifyuser varchar, dpchargemain_id varchar, dpchargemain_kracharges varchar, dpchargemain_sett varchar,
+    out resultid bigint)
+language sql as $$
+    select dpchargemaininsert(dpchargemain_benacgrpid, dpchargemain_dpid, dpchargemain_datefrom, dpchargemain_acop, dpchargemain_docm,
+        dpchargemain_amc, dpchargemain_amcfrequency, dpchargemain_amccalculationbasis, dpchargemain_amcchargebasis, dpchargemain_inbk,
+        dpchargemain_inbkapplicablefrom, dpchargemain_amcapplicablefrom, dpchargemain_trnrndoff, dpchargemain_netrndoff,
+        dpchargemain_securitydeposit, dpchargemain_deposittype, dpchargemain_billingcycle, dpchargemain_servtaxbasis,
+        dpchargemain_minbillamount, dpchargemain_maxbillamount, dpchargemain_delaycharge, dpchargemain_billingday,
+        dpchargemain_paymentdueday, dpchargemain_createuser, dpchargemain_createdatetime, dpchargemain_modifyuser,
+        dpchargemain_kracharges, dpchargemain_sett);
+    insert into config_dpchargedetail(dpchargedetail_mainid, dpchargedetail_chargetype, dpchargedetail_fixedamount, dpchargedetail_faper,
+        dpchargedetail_rate, dpchargedetail_rateper, dpchargedetail_minamount, dpchargedetail_minamountper, dpchargedetail_maxamount,
+        dpchargedetail_maxamountper)
+    select currval('config_dpchargemain_dpchargemain_id_seq'), dpchargedetail_chargetype, dpchargedetail_fixedamount, dpchargedetail_faper,
+        dpchargedetail_rate, dpchargedetail_rateper, dpchargedetail_minamount, dpchargedetail_minamountper, dpchargedetail_maxamount,
+        dpchargedetail_maxamountper
+    from config_dpchargedetail where dpchargedetail_mainid = cast(dpchargemain_id as bigint);
+    select currval('config_dpchargemain_dpchargemain_id_seq') $$;

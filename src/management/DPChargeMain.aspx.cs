@@ -198,6 +198,8 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                 ar2 = split[split.Length - 2];
                 ar1 = split[split.Length - 1];
                 lbl52.Text = select[0, 0] + "[" + ar3 + "]";
+                customerid.Value = ar3.ToString();
+                segid.Value = ar1.ToString();
 
             }
             else if (split.Length == 5)//added for drilldoen depository
@@ -729,7 +731,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                + ",DPChargeMain_NetRndOff=" + ddlnetrndoff.SelectedItem.Value.ToString()
                + ",DPChargeMain_KRAC=" + KraCharges + ",DPChargeMain_SETT=" + MF + "";
 
-                oDBEngine.InsertDataFromAnotherTable(@"Config_DPChargeMain_Log(DPChargeMain_ID, DPChargeMain_DPID, DPChargeMain_BenAcGrpID, DPChargeMain_DateFrom, DPChargeMain_DateTo, DPChargeMain_ACOP, DPChargeMain_DOCM, DPChargeMain_AMC, DPChargeMain_AMCApplicableFrom, DPChargeMain_AMCFrequency, DPChargeMain_AMCCalculationBasis, DPChargeMain_AMCChargeBasis, DPChargeMain_INBK, DPChargeMain_INBKApplicableFrom, DPChargeMain_SecurityDeposit, DPChargeMain_DepositType,DPChargeMain_BillingCycle,DPChargeMain_MinBillAmount,DPChargeMain_MaxBillAmount,DPChargeMain_ServTaxBasis,DPChargeMain_BillingDay,DPChargeMain_PaymentDueDay,DPChargeMain_DelayCharge,DPChargeMain_TrnRndOff,DPChargeMain_NetRndOff,DPChargeMain_CreateUser,DPChargeMain_CreateDateTime,DPChargeMain_ModifyUser,DPChargeMain_ModifyDateTime,DPChargeMain_KRAC,DPChargeMain_status,DPChargeMain_SETT)", "Config_DPChargeMain", "*,'U'", " DPChargeMain_ID='" + Session["KeyVal"].ToString() + "'");
+                oDBEngine.InsertDataFromAnotherTable(@"Config_DPChargeMain_Log(DPChargeMain_ID, DPChargeMain_DPID, DPChargeMain_BenAcGrpID, DPChargeMain_DateFrom, DPChargeMain_DateTo, DPChargeMain_ACOP, DPChargeMain_DOCM, DPChargeMain_AMC, DPChargeMain_AMCApplicableFrom, DPChargeMain_AMCFrequency, DPChargeMain_AMCCalculationBasis, DPChargeMain_AMCChargeBasis, DPChargeMain_INBK, DPChargeMain_INBKApplicableFrom, DPChargeMain_SecurityDeposit, DPChargeMain_DepositType,DPChargeMain_BillingCycle,DPChargeMain_MinBillAmount,DPChargeMain_MaxBillAmount,DPChargeMain_ServTaxBasis,DPChargeMain_BillingDay,DPChargeMain_PaymentDueDay,DPChargeMain_DelayCharge,DPChargeMain_TrnRndOff,DPChargeMain_NetRndOff,DPChargeMain_CreateUser,DPChargeMain_CreateDateTime,DPChargeMain_ModifyUser,DPChargeMain_ModifyDateTime,DPChargeMain_KRAC,DPChargeMain_SETT,DPChargeMain_status)", "Config_DPChargeMain", "*,'U'", " DPChargeMain_ID='" + Session["KeyVal"].ToString() + "'");
                 oDBEngine.SetFieldValue("Config_DPChargeMain", moveexist, " DPChargeMain_ID='" + Session["KeyVal"].ToString() + "'");
 
                 Response.Redirect("DPChargeMain.aspx?id=" + Session["KeyVal"], false);
