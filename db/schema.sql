@@ -29,7 +29,9 @@ create table if not exists tbl_master_contact (
     cnt_middlename varchar(50),
     cnt_lastname varchar(50),
     cnt_ucc varchar(20),
-    cnt_stpprovider varchar(1)
+    cnt_stpprovider varchar(1),
+    cnt_companyid varchar(10),
+    cnt_status int
 );
 
 -- Stamp duty: per client and date (summary) and per security (detail), exchange (Exch) or provisional (Prov).
@@ -384,3 +386,54 @@ language sql as $$
         dpchargedetail_maxamountper
     from config_dpchargedetail where dpchargedetail_mainid = cast(dpchargemain_id as bigint);
     select currval('config_dpchargemain_dpchargemain_id_seq') $$;
+
+-- Companies, contact statuses, clients' trades, and setting dormant clients' status.
+create table if not exists tbl_master_company (
+    cmp_internalid varchar(10) primary key,
+    cmp_name varchar(100)
+);
+create table if not exists tbl_master_contactstatus (
+    cntstu_id int primary key,
+    cntstu_status varchar(50)
+);
+create table if not exists trans_exchangetrades (
+    exchangetrades_customerid varchar(10),
+    exchangetrades_companyid varchar(10),
+    exchangetrades_tradedate timestamp
+);
+create table if not exists trans_contactstatuslog (
+    statuslog_customerid varchar(10),
+    statuslog_oldstatus int,
+    statuslog_newstatus int,
+    statuslog_userid int,
+    statuslog_datetime timestamp default localtimestamp
+);
+
+-- A company's clients with no trade in the Days before TradeDate: listed (F), or given SetStatus with the user logged (S).
+create or replace function fetchsetstatus_inactiveclient(companyid varchar, tradedate varchar, days int, fetchset varchar,
+    setstatus varchar, userid int)
+returns table ("ClientID" varchar, "ClientName" text, "UCC" varchar, "Company" varchar, "LastTradeDate" text,
+    "DormantDays" int, "Status" varchar, "TradeDate" text, "Days" int) language plpgsql as $$
+begin
+    create temp table if not exists dormant on commit drop as
+        select c.cnt_internalid as client, max(t.exchangetrades_tradedate) as lasttrade
+        from tbl_master_contact c left join trans_exchangetrades t
+            on t.exchangetrades_customerid = c.cnt_internalid and t.exchangetrades_companyid = c.cnt_companyid
+            and t.exchangetrades_tradedate <= cast(tradedate as timestamp)
+        where c.cnt_companyid = companyid
+        group by c.cnt_internalid
+        having coalesce(max(t.exchangetrades_tradedate), '1900-01-01') < cast(tradedate as timestamp) - days * interval '1 day';
+    if fetchset = 'S' then
+        insert into trans_contactstatuslog(statuslog_customerid, statuslog_oldstatus, statuslog_newstatus, statuslog_userid)
+            select c.cnt_internalid, c.cnt_status, cast(trim(setstatus) as int), userid from tbl_master_contact c join dormant d on d.client = c.cnt_internalid;
+        update tbl_master_contact set cnt_status = cast(trim(setstatus) as int) where cnt_internalid in (select client from dormant);
+        return;
+    end if;
+    return query select c.cnt_internalid, trim(coalesce(c.cnt_firstname, '') || ' ' || coalesce(c.cnt_lastname, '')), c.cnt_ucc, m.cmp_name,
+            to_char(d.lasttrade, 'DD-MM-YYYY'), cast(cast(tradedate as date) - cast(d.lasttrade as date) as int), s.cntstu_status,
+            to_char(cast(tradedate as timestamp), 'DD-MM-YYYY'), days
+        from dormant d join tbl_master_contact c on c.cnt_internalid = d.client
+            left join tbl_master_company m on m.cmp_internalid = c.cnt_companyid
+            left join tbl_master_contactstatus s on s.cntstu_id = c.cnt_status
+        order by c.cnt_internalid;
+end $$;

@@ -97,6 +97,7 @@ public partial class Management_ModifyClientStatus : System.Web.UI.Page, System.
         {
             Page.ClientScript.RegisterStartupScript(GetType(), "PageLoad", "<script>Page_Load();</script>");
             BindCompany();
+            BindClientStatus();
             oDBEngine = new DBEngine(ConfigurationManager.AppSettings["DBConnectionDefault"]);
             DateTime dt = oDBEngine.GetDate();
             DtTradeDate.Value = dt;
