@@ -103,8 +103,8 @@ public class StpFilesTests
         Assert.EndsWith(".CSV", file.Key);
         Assert.Equal(4, file.Value.Length);
         for (int i = 0; i < 4; i++) Assert.StartsWith((i + 1) + "|" + client + "|", file.Value[i]);
-        Assert.Contains(first, file.Value[0]);
-        Assert.Contains(second, file.Value[3]);
+        Assert.Equal(2, file.Value.Count(l => l.Contains("|" + first + "|")));
+        Assert.Equal(2, file.Value.Count(l => l.Contains("|" + second + "|")));
     }
 
     [Fact]
