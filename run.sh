@@ -3,11 +3,25 @@
 #   ./run.sh start   PostgreSQL, the SQL Server stand-in, Mono's FastCGI server and nginx on 127.0.0.1:8080
 #   ./run.sh stop    stops what start started
 #   ./run.sh test    start, the tests, stop
+#   ./run.sh install installs from Debian what this machine lacks (start does it too)
 set -e
 cd "$(dirname "$0")"
 ROOT=$PWD
 RUN=$ROOT/.run
 mkdir -p "$RUN"
+
+install() {
+    local need=""
+    command -v fastcgi-mono-server4 >/dev/null || need="$need mono-fastcgi-server4"
+    command -v mcs >/dev/null || need="$need mono-mcs"
+    command -v nginx >/dev/null || need="$need nginx-light"
+    ls /usr/lib/postgresql/*/bin/postgres >/dev/null 2>&1 || need="$need postgresql"
+    command -v curl >/dev/null || need="$need curl"
+    if [ -n "$need" ]; then
+        apt-get update -qq
+        DEBIAN_FRONTEND=noninteractive apt-get install -y -qq $need
+    fi
+}
 
 start_postgres() {
     local version
@@ -26,6 +40,7 @@ start_postgres() {
 }
 
 start() {
+    install
     dotnet build -v q -nologo src/Site.csproj
     dotnet build -v q -nologo stubs/SqlServer/SqlServer.csproj -o stubs/SqlServer/bin
     start_postgres
@@ -75,6 +90,7 @@ stop() {
 }
 
 case "$1" in
+    install) install ;;
     start) start ;;
     stop) stop ;;
     test)

@@ -7,7 +7,7 @@ using Ionic.Zip;
 /// <summary>Lookups and helpers shared by the pages.</summary>
 public class GenericMethod
 {
-    public enum ZipFileType { File, Directory }
+    public enum ZipFileType { Directory }
 
     readonly DBEngine oDBEngine = new DBEngine(ConfigurationManager.AppSettings["DBConnectionDefault"]);
 
@@ -40,25 +40,17 @@ public class GenericMethod
         return oDBEngine.GetDataTable("(select convert(varchar(30), getdate(), " + style + ") as d) as t", "d", null).Rows[0][0].ToString();
     }
 
-    /// <summary>Zips the file or folder into ZipName.zip beside it; returns the zip's path.</summary>
+    /// <summary>Zips the folder into ZipName.zip beside it, deleting the folder if asked; returns the zip's path.</summary>
     public string ConvertToZip(string ExportedPath, string FileName, string ZipName, ZipFileType type, bool DelActualFile)
     {
         string zippedfilepath = Path.Combine(Path.GetDirectoryName(ExportedPath.TrimEnd('/', '\\')), ZipName + ".zip");
         using (ZipFile zp = new ZipFile())
         {
-            if (type == ZipFileType.File)
-                zp.AddFile(ExportedPath, "");
-            else
-                zp.AddDirectory(ExportedPath, ZipName);
+            zp.AddDirectory(ExportedPath, ZipName);
             zp.Save(zippedfilepath);
         }
         if (DelActualFile)
-        {
-            if (type == ZipFileType.File)
-                File.Delete(ExportedPath);
-            else
-                Directory.Delete(ExportedPath, true);
-        }
+            Directory.Delete(ExportedPath, true);
         return zippedfilepath;
     }
 }

@@ -6,8 +6,8 @@ using System.Data.SqlClient;
 /// <summary>Runs a stored procedure from "name|type|size|value|direction" parameter strings.</summary>
 public class GenericStoreProcedure
 {
-    public enum ParamDBType { NVARCHAR, VARCHAR, CHAR, INT, BIGINT, DECIMAL, DATETIME, BIT }
-    public enum ParamType { In, Out }
+    public enum ParamDBType { NVARCHAR, CHAR, INT }
+    public enum ParamType { In }
 
     SqlCommand command;
 
@@ -21,7 +21,6 @@ public class GenericStoreProcedure
             string[] part = info.Split('|');
             SqlDbType dbType = (SqlDbType)Enum.Parse(typeof(SqlDbType), part[1], true);
             SqlParameter parameter = new SqlParameter("@" + part[0], dbType, Convert.ToInt32(part[2]));
-            parameter.Direction = part[4] == ParamType.Out.ToString() ? ParameterDirection.Output : ParameterDirection.Input;
             parameter.Value = part[3];
             command.Parameters.Add(parameter);
         }

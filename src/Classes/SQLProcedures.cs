@@ -3,7 +3,7 @@ using System.Configuration;
 using System.Data;
 using System.Data.SqlClient;
 
-/// <summary>Runs a stored procedure from parallel arrays of names, types (V text, I integer, D decimal) and values.</summary>
+/// <summary>Runs a stored procedure from parallel arrays of names, types (V text, I integer) and values.</summary>
 public static class SQLProcedures
 {
     public static DataTable SelectProcedureArr(string procedureName, string[] names, string[] types, string[] values)
@@ -15,7 +15,7 @@ public static class SQLProcedures
             cmd.CommandType = CommandType.StoredProcedure;
             for (int i = 0; i < names.Length && names[i] != null; i++)
             {
-                SqlDbType type = types[i] == "I" ? SqlDbType.Int : types[i] == "D" ? SqlDbType.Decimal : SqlDbType.VarChar;
+                SqlDbType type = types[i] == "I" ? SqlDbType.Int : SqlDbType.VarChar;
                 cmd.Parameters.Add("@" + names[i], type).Value = string.IsNullOrEmpty(values[i]) ? (object)DBNull.Value : values[i];
             }
             DataTable dt = new DataTable();

@@ -22,7 +22,6 @@ namespace DevExpress.Web.ASPxClasses
         public string EndCallback { get; set; }
         public string SelectedIndexChanged { get; set; }
         public string DateChanged { get; set; }
-        public string Init { get; set; }
 
         internal string ToScript()
         {
@@ -30,7 +29,6 @@ namespace DevExpress.Web.ASPxClasses
             if (!string.IsNullOrEmpty(EndCallback)) parts.Add("EndCallback:" + EndCallback);
             if (!string.IsNullOrEmpty(SelectedIndexChanged)) parts.Add("SelectedIndexChanged:" + SelectedIndexChanged);
             if (!string.IsNullOrEmpty(DateChanged)) parts.Add("DateChanged:" + DateChanged);
-            if (!string.IsNullOrEmpty(Init)) parts.Add("Init:" + Init);
             return "{" + string.Join(",", parts) + "}";
         }
     }
@@ -48,7 +46,7 @@ SetValue:function(v){var e=this.el();if(e)e.value=v;},
 GetText:function(){var e=this.el();return e&&e.options?(e.selectedIndex<0?'':e.options[e.selectedIndex].text):(e?e.value:'');},
 GetSelectedIndex:function(){var e=this.el();return e?e.selectedIndex:-1;},
 SetSelectedIndex:function(i){var e=this.el();if(e)e.selectedIndex=i;}};
-for(var k in ev)o[k]=ev[k];window[n]=o;if(o.Init)o.Init(o,{});return o;},
+for(var k in ev)o[k]=ev[k];window[n]=o;return o;},
 cb:function(o,a){if(typeof(WebForm_InitCallback)=='function'){__theFormPostData='';__theFormPostCollection=[];WebForm_InitCallback();}
 WebForm_DoCallback(o.uid,a,function(r){var i=r.indexOf('|'),p=JSON.parse(r.substr(0,i)),e=o.el();if(e)e.outerHTML=r.substr(i+1);
 for(var k in p)o[k]=p[k];if(o.EndCallback)o.EndCallback(o,{});},null,null,true);}};";

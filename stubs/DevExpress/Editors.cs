@@ -38,7 +38,6 @@ namespace DevExpress.Web.ASPxEditors
         [PersistenceMode(PersistenceMode.InnerProperty)]
         public ClientSideEvents ClientSideEvents { get { return clientSideEvents; } }
         public string ClientInstanceName { get; set; }
-        public bool AutoPostBack { get; set; }
         public object DataSource { get; set; }
         public string TextField { get; set; }
         public string ValueField { get; set; }
@@ -98,9 +97,8 @@ namespace DevExpress.Web.ASPxEditors
         protected override void AddAttributesToRender(HtmlTextWriter writer)
         {
             writer.AddAttribute(HtmlTextWriterAttribute.Name, UniqueID);
-            string change = (clientSideEvents.SelectedIndexChanged != null ? "var o=window['" + (ClientInstanceName ?? ClientID) + "'];o.SelectedIndexChanged(o,{});" : "")
-                + (AutoPostBack ? Page.ClientScript.GetPostBackEventReference(this, "") : "");
-            if (change != "") writer.AddAttribute("onchange", change);
+            if (clientSideEvents.SelectedIndexChanged != null)
+                writer.AddAttribute("onchange", "var o=window['" + (ClientInstanceName ?? ClientID) + "'];o.SelectedIndexChanged(o,{});");
             base.AddAttributesToRender(writer);
         }
         protected override void RenderContents(HtmlTextWriter writer)
@@ -125,10 +123,9 @@ namespace DevExpress.Web.ASPxEditors
         [PersistenceMode(PersistenceMode.InnerProperty)]
         public ClientSideEvents ClientSideEvents { get { return clientSideEvents; } }
         public string ClientInstanceName { get; set; }
-        public bool AutoPostBack { get; set; }
         public string EditFormatString { get { return (string)ViewState["EditFormatString"] ?? "MM/dd/yyyy"; } set { ViewState["EditFormatString"] = value; } }
         public object Value { get { return ViewState["Value"]; } set { ViewState["Value"] = value == null ? null : (object)Convert.ToDateTime(value); } }
-        public DateTime Date { get { return Value == null ? DateTime.MinValue : (DateTime)Value; } set { Value = value; } }
+        public DateTime Date { get { return Value == null ? DateTime.MinValue : (DateTime)Value; } }
 
         public bool LoadPostData(string postDataKey, NameValueCollection postCollection)
         {
@@ -152,9 +149,8 @@ namespace DevExpress.Web.ASPxEditors
             writer.AddAttribute(HtmlTextWriterAttribute.Type, "text");
             writer.AddAttribute(HtmlTextWriterAttribute.Name, UniqueID);
             writer.AddAttribute(HtmlTextWriterAttribute.Value, Value == null ? "" : Date.ToString(EditFormatString, CultureInfo.InvariantCulture));
-            string change = (clientSideEvents.DateChanged != null ? "var o=window['" + (ClientInstanceName ?? ClientID) + "'];o.DateChanged(o,{});" : "")
-                + (AutoPostBack ? Page.ClientScript.GetPostBackEventReference(this, "") : "");
-            if (change != "") writer.AddAttribute("onchange", change);
+            if (clientSideEvents.DateChanged != null)
+                writer.AddAttribute("onchange", "var o=window['" + (ClientInstanceName ?? ClientID) + "'];o.DateChanged(o,{});");
             base.AddAttributesToRender(writer);
         }
     }

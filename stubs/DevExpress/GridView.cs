@@ -22,17 +22,14 @@ namespace DevExpress.Web.ASPxGridView
     {
         public GridViewColumn() { Visible = true; }
         public string Caption { get; set; }
-        public string Name { get; set; }
         public bool Visible { get; set; }
         public int VisibleIndex { get; set; }
     }
     public class GridViewDataColumn : GridViewColumn
     {
         public string FieldName { get; set; }
-        public bool ReadOnly { get; set; }
     }
     public class GridViewDataTextColumn : GridViewDataColumn { }
-    public class GridViewDataDateColumn : GridViewDataColumn { }
     public class ComboBoxProperties
     {
         readonly ListEditItemCollection items = new ListEditItemCollection();
@@ -53,10 +50,10 @@ namespace DevExpress.Web.ASPxGridView
         public bool ShowNewButton { get; set; }
     }
 
-    public class GridViewSettings { public bool ShowFilterRow { get; set; } public bool ShowFooter { get; set; } }
+    public class GridViewSettings { public bool ShowFilterRow { get; set; } }
     public class GridViewSettingsDetail { public bool ShowDetailRow { get; set; } }
 
-    public enum SummaryItemType { Sum, Count, Min, Max, Average }
+    public enum SummaryItemType { Sum }
     public class ASPxSummaryItem
     {
         public string FieldName { get; set; }
@@ -86,8 +83,7 @@ namespace DevExpress.Web.ASPxGridView
     }
     public class ASPxGridViewSummaryDisplayTextEventArgs : EventArgs
     {
-        public ASPxGridViewSummaryDisplayTextEventArgs(ASPxSummaryItem item, object value, string text) { Item = item; Value = value; Text = text; }
-        public ASPxSummaryItem Item { get; private set; }
+        public ASPxGridViewSummaryDisplayTextEventArgs(object value, string text) { Value = value; Text = text; }
         public object Value { get; private set; }
         public string Text { get; set; }
     }
@@ -309,7 +305,7 @@ namespace DevExpress.Web.ASPxGridView
                     w.Write("</td></tr>");
                 }
             }
-            if (settings.ShowFooter || totalSummary.Count > 0)
+            if (totalSummary.Count > 0)
             {
                 w.Write("<tr class=\"dxgvFooter\">");
                 if (settingsDetail.ShowDetailRow) w.Write("<td></td>");
@@ -326,17 +322,8 @@ namespace DevExpress.Web.ASPxGridView
 
         string SummaryText(ASPxSummaryItem item, List<string[]> shown)
         {
-            var values = shown.Select(r => Cell(r, item.FieldName)).Where(v => v != "").Select(v => decimal.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToList();
-            object value;
-            switch (item.SummaryType)
-            {
-                case SummaryItemType.Count: value = shown.Count; break;
-                case SummaryItemType.Min: value = values.Count == 0 ? 0m : values.Min(); break;
-                case SummaryItemType.Max: value = values.Count == 0 ? 0m : values.Max(); break;
-                case SummaryItemType.Average: value = values.Count == 0 ? 0m : values.Average(); break;
-                default: value = values.Sum(); break;
-            }
-            var e = new ASPxGridViewSummaryDisplayTextEventArgs(item, value, Convert.ToString(value));
+            decimal value = shown.Select(r => Cell(r, item.FieldName)).Where(v => v != "").Sum(v => decimal.Parse(v, System.Globalization.CultureInfo.InvariantCulture));
+            var e = new ASPxGridViewSummaryDisplayTextEventArgs(value, Convert.ToString(value));
             if (SummaryDisplayText != null) SummaryDisplayText(this, e);
             return e.Text;
         }
@@ -361,7 +348,6 @@ namespace DevExpress.Web.ASPxGridView
             {
                 string value = row == null ? "" : Cell(row, c.FieldName);
                 string name = UniqueID + "$E$" + c.FieldName;
-                if (c.ReadOnly) { w.Write("<td>" + HttpUtility.HtmlEncode(value) + "</td>"); continue; }
                 WebControl editor;
                 var combo = c as GridViewDataComboBoxColumn;
                 if (combo != null)
@@ -407,7 +393,7 @@ namespace DevExpress.Web.ASPxGridView
             {
                 var form = Context.Request.Form;
                 var values = new OrderedDictionary(StringComparer.OrdinalIgnoreCase);
-                foreach (var c in DataColumns().Where(c => !c.ReadOnly))
+                foreach (var c in DataColumns())
                 {
                     string value = form[UniqueID + "$E$" + c.FieldName];
                     values[c.FieldName] = string.IsNullOrEmpty(value) ? null : value;
