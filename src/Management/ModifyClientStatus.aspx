@@ -27,8 +27,8 @@
             </dxe:ASPxComboBox></td></tr>
             <tr><td>Set status to</td><td><dxe:ASPxComboBox ID="CmbClntStatus" runat="server" ClientInstanceName="CmbClntStatus" /></td></tr>
         </table>
-        <dxcp:ASPxCallbackPanel ID="CbpButtons" runat="server" ClientInstanceName="CbpButtons" OnCallback="CbpButtons_Callback">
-            <ClientSideEvents EndCallback="function(s,e){CbpButtons_EndCallback(s);}" />
+        <dxcp:ASPxCallbackPanel ID="CbpButtons" runat="server" ClientInstanceName="CbpButtons" OnCallback="CbpButtons_Callback"
+            ClientSideEvents-EndCallback="function(s,e){CbpButtons_EndCallback(s);}">
             <input type="button" value="Go" onclick="Go()" />
         </dxcp:ASPxCallbackPanel>
         <asp:Button ID="btnExport" runat="server" Text="Export" OnClick="btnExport_Click" style="display:none" />

@@ -21,6 +21,7 @@
 </head>
 <body>
     <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
         Date: <dxe:ASPxDateEdit ID="cmbDate" runat="server" ClientInstanceName="cmbDate">
             <ClientSideEvents DateChanged="function(s,e){Show();}" />
         </dxe:ASPxDateEdit>

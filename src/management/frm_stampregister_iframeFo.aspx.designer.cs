@@ -2,6 +2,7 @@
 public partial class management_frm_stampregister_iframeFo
 {
     protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    protected global::System.Web.UI.ScriptManager ScriptManager1;
     protected global::DevExpress.Web.ASPxEditors.ASPxDateEdit cmbDate;
     protected global::DevExpress.Web.ASPxEditors.ASPxComboBox cmbtype;
     protected global::System.Web.UI.WebControls.CheckBox Chkdiff;

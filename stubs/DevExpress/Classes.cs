@@ -33,7 +33,8 @@ namespace DevExpress.Web.ASPxClasses
         }
     }
 
-    // The client side: each control gets a global object named by ClientInstanceName (or its ClientID);
+    // The client side: each control gets a global object named by ClientInstanceName (or its ClientID),
+    // made before the page's startup scripts run;
     // PerformCallback(arg) posts the form's current values as an ASP.NET client callback, and the answer
     // "json of JS properties|new html" replaces the control's element, sets the properties and raises EndCallback.
     public static class DxClient
@@ -58,7 +59,7 @@ for(var k in p)o[k]=p[k];if(o.EndCallback)o.EndCallback(o,{});},null,null,true);
             if (control is ICallbackEventHandler)
                 page.ClientScript.GetCallbackEventReference(control, "a", "dx", "null");
             string name = string.IsNullOrEmpty(clientInstanceName) ? control.ClientID : clientInstanceName;
-            page.ClientScript.RegisterStartupScript(typeof(DxClient), control.ClientID,
+            page.ClientScript.RegisterClientScriptBlock(typeof(DxClient), control.ClientID,
                 "dx.obj('" + name + "','" + control.ClientID + "','" + control.UniqueID + "'," + (events ?? new ClientSideEvents()).ToScript() + ");", true);
         }
 

@@ -229,7 +229,7 @@ namespace DevExpress.Web.ASPxGridView
             RaiseJSProperties();
             DxClient.Register(this, ClientInstanceName, clientSideEvents);
             string props = new System.Web.Script.Serialization.JavaScriptSerializer().Serialize(jsProperties);
-            Page.ClientScript.RegisterStartupScript(typeof(ASPxGridView), ClientID + "p",
+            Page.ClientScript.RegisterClientScriptBlock(typeof(ASPxGridView), ClientID + "p",
                 "(function(){var o=window['" + (ClientInstanceName ?? ClientID) + "'],p=" + props + ";for(var k in p)o[k]=p[k];})();", true);
         }
 
