@@ -71,7 +71,8 @@ public class DBEngine
     public void Call_CheckPageaccessebility(string url)
     {
         HttpContext context = HttpContext.Current;
-        string page = new Uri(url).Segments[new Uri(url).Segments.Length - 1];
+        string[] segments = new Uri(url).Segments;
+        string page = segments[segments.Length - 1];
         string userid = Convert.ToString(context.Session["userid"]);
         if (userid == "" || GetFieldValue("tbl_user_pages", "page_file", "user_id=" + Convert.ToInt32(userid) + " and page_file='" + page.Replace("'", "''") + "'", 1)[0, 0] == "n")
             context.Response.Redirect(VirtualPathUtility.ToAbsolute("~/Login.aspx"), true);

@@ -39,7 +39,7 @@ namespace DevExpress.Web.ASPxClasses
     // "json of JS properties|new html" replaces the control's element, sets the properties and raises EndCallback.
     public static class DxClient
     {
-        const string Script = @"var dx={obj:function(n,id,uid,ev){var o={id:id,uid:uid,
+        const string Script = @"var dx={obj:function(n,id,uid,ev,p){var o={id:id,uid:uid,
 PerformCallback:function(a){dx.cb(this,a);},
 el:function(){return document.getElementById(this.id);},
 GetValue:function(){var e=this.el();return e?e.value:null;},
@@ -47,20 +47,39 @@ SetValue:function(v){var e=this.el();if(e)e.value=v;},
 GetText:function(){var e=this.el();return e&&e.options?(e.selectedIndex<0?'':e.options[e.selectedIndex].text):(e?e.value:'');},
 GetSelectedIndex:function(){var e=this.el();return e?e.selectedIndex:-1;},
 SetSelectedIndex:function(i){var e=this.el();if(e)e.selectedIndex=i;}};
-for(var k in ev)o[k]=ev[k];window[n]=o;return o;},
+dx.set(o,ev);dx.set(o,p);window[n]=o;return o;},
+set:function(o,p){for(var k in p)o[k]=p[k];},
 cb:function(o,a){if(typeof(WebForm_InitCallback)=='function'){__theFormPostData='';__theFormPostCollection=[];WebForm_InitCallback();}
 WebForm_DoCallback(o.uid,a,function(r){var i=r.indexOf('|'),p=JSON.parse(r.substr(0,i)),e=o.el();if(e)e.outerHTML=r.substr(i+1);
-for(var k in p)o[k]=p[k];if(o.EndCallback)o.EndCallback(o,{});},null,null,true);}};";
+dx.set(o,p);if(o.EndCallback)o.EndCallback(o,{});},null,null,true);}};";
 
-        public static void Register(Control control, string clientInstanceName, ClientSideEvents events)
+        static string Name(Control control, string clientInstanceName)
+        {
+            return string.IsNullOrEmpty(clientInstanceName) ? control.ClientID : clientInstanceName;
+        }
+
+        /// <summary>The control's client object, in script.</summary>
+        public static string Reference(Control control, string clientInstanceName)
+        {
+            return "window['" + Name(control, clientInstanceName) + "']";
+        }
+
+        /// <summary>Script that raises the client event on the control's client object.</summary>
+        public static string RaiseEvent(Control control, string clientInstanceName, string clientEvent)
+        {
+            return "var o=" + Reference(control, clientInstanceName) + ";o." + clientEvent + "(o,{});";
+        }
+
+        /// <summary>Makes the control's client object with its client events and, if given, its JS properties.</summary>
+        public static void Register(Control control, string clientInstanceName, ClientSideEvents events, Dictionary<string, object> properties = null)
         {
             Page page = control.Page;
             page.ClientScript.RegisterClientScriptBlock(typeof(DxClient), "dx", Script, true);
             if (control is ICallbackEventHandler)
                 page.ClientScript.GetCallbackEventReference(control, "a", "dx", "null");
-            string name = string.IsNullOrEmpty(clientInstanceName) ? control.ClientID : clientInstanceName;
             page.ClientScript.RegisterClientScriptBlock(typeof(DxClient), control.ClientID,
-                "dx.obj('" + name + "','" + control.ClientID + "','" + control.UniqueID + "'," + (events ?? new ClientSideEvents()).ToScript() + ");", true);
+                "dx.obj('" + Name(control, clientInstanceName) + "','" + control.ClientID + "','" + control.UniqueID + "',"
+                + (events ?? new ClientSideEvents()).ToScript() + "," + new JavaScriptSerializer().Serialize(properties ?? new Dictionary<string, object>()) + ");", true);
         }
 
         public static string CallbackResult(Control control, Dictionary<string, object> properties)

@@ -98,7 +98,7 @@ namespace DevExpress.Web.ASPxEditors
         {
             writer.AddAttribute(HtmlTextWriterAttribute.Name, UniqueID);
             if (clientSideEvents.SelectedIndexChanged != null)
-                writer.AddAttribute("onchange", "var o=window['" + (ClientInstanceName ?? ClientID) + "'];o.SelectedIndexChanged(o,{});");
+                writer.AddAttribute("onchange", DxClient.RaiseEvent(this, ClientInstanceName, "SelectedIndexChanged"));
             base.AddAttributesToRender(writer);
         }
         protected override void RenderContents(HtmlTextWriter writer)
@@ -150,7 +150,7 @@ namespace DevExpress.Web.ASPxEditors
             writer.AddAttribute(HtmlTextWriterAttribute.Name, UniqueID);
             writer.AddAttribute(HtmlTextWriterAttribute.Value, Value == null ? "" : Date.ToString(EditFormatString, CultureInfo.InvariantCulture));
             if (clientSideEvents.DateChanged != null)
-                writer.AddAttribute("onchange", "var o=window['" + (ClientInstanceName ?? ClientID) + "'];o.DateChanged(o,{});");
+                writer.AddAttribute("onchange", DxClient.RaiseEvent(this, ClientInstanceName, "DateChanged"));
             base.AddAttributesToRender(writer);
         }
     }

@@ -209,7 +209,7 @@ namespace DevExpress.Web.ASPxGridView
             if (callbackArgument.StartsWith("DXEXPAND:")) expandedRow = int.Parse(callbackArgument.Substring(9));
             else if (callbackArgument.StartsWith("DX")) HandleEditCallback(callbackArgument);
             else if (CustomCallback != null) CustomCallback(this, new ASPxGridViewCustomCallbackEventArgs(callbackArgument));
-            if (DataSourceID != "" && !string.IsNullOrEmpty(DataSourceID) && RequiresDataBinding) DataBind();
+            if (!string.IsNullOrEmpty(DataSourceID) && RequiresDataBinding) DataBind();
             RaiseJSProperties();
             return DxClient.CallbackResult(this, jsProperties);
         }
@@ -227,10 +227,7 @@ namespace DevExpress.Web.ASPxGridView
         {
             base.OnPreRender(e);
             RaiseJSProperties();
-            DxClient.Register(this, ClientInstanceName, clientSideEvents);
-            string props = new System.Web.Script.Serialization.JavaScriptSerializer().Serialize(jsProperties);
-            Page.ClientScript.RegisterClientScriptBlock(typeof(ASPxGridView), ClientID + "p",
-                "(function(){var o=window['" + (ClientInstanceName ?? ClientID) + "'],p=" + props + ";for(var k in p)o[k]=p[k];})();", true);
+            DxClient.Register(this, ClientInstanceName, clientSideEvents, jsProperties);
         }
 
         List<GridViewDataColumn> DataColumns()
@@ -270,27 +267,25 @@ namespace DevExpress.Web.ASPxGridView
             if (settings.ShowFilterRow)
             {
                 w.Write("<tr class=\"dxgvFilterRow\">");
-                if (settingsDetail.ShowDetailRow) w.Write("<td></td>");
-                if (command) w.Write("<td></td>");
+                EmptyCells(w, command);
                 foreach (var c in cols)
                 {
                     string value;
                     if (string.IsNullOrEmpty(FilterExpression) || !filterValues.TryGetValue(c.FieldName, out value)) value = "";
                     w.Write("<td><input type=\"text\" name=\"" + UniqueID + "$FR$" + c.FieldName + "\" value=\"" + HttpUtility.HtmlAttributeEncode(value)
-                        + "\" onchange=\"dx.cb(window['" + (ClientInstanceName ?? ClientID) + "'],'DXFILTER')\" /></td>");
+                        + "\" onchange=\"" + Callback("DXFILTER") + "\" /></td>");
                 }
                 w.Write("</tr>");
             }
-            if (editRow == "new") RenderEditRow(w, cols, null, command);
+            if (editRow == "new") RenderEditRow(w, cols, null);
             for (int i = 0; i < shown.Count; i++)
             {
                 string[] row = shown[i];
                 int index = rows.IndexOf(row);
                 string key = KeyFieldName == null ? "" : Cell(row, KeyFieldName);
-                if (editRow != null && editRow == index.ToString()) { RenderEditRow(w, cols, row, command); continue; }
+                if (editRow != null && editRow == index.ToString()) { RenderEditRow(w, cols, row); continue; }
                 w.Write("<tr class=\"dxgvDataRow\" data-key=\"" + HttpUtility.HtmlAttributeEncode(key) + "\">");
-                if (settingsDetail.ShowDetailRow)
-                    w.Write("<td><a href=\"javascript:dx.cb(window['" + (ClientInstanceName ?? ClientID) + "'],'DXEXPAND:" + index + "')\">+</a></td>");
+                if (settingsDetail.ShowDetailRow) w.Write("<td>" + Link("+", "DXEXPAND:" + index) + "</td>");
                 if (command) RenderCommandCell(w, index);
                 foreach (var c in cols) w.Write("<td>" + HttpUtility.HtmlEncode(Cell(row, c.FieldName)) + "</td>");
                 w.Write("</tr>");
@@ -308,8 +303,7 @@ namespace DevExpress.Web.ASPxGridView
             if (totalSummary.Count > 0)
             {
                 w.Write("<tr class=\"dxgvFooter\">");
-                if (settingsDetail.ShowDetailRow) w.Write("<td></td>");
-                if (command) w.Write("<td></td>");
+                EmptyCells(w, command);
                 foreach (var c in cols)
                 {
                     var item = totalSummary.FirstOrDefault(s => string.Equals(s.FieldName, c.FieldName, StringComparison.OrdinalIgnoreCase));
@@ -318,6 +312,13 @@ namespace DevExpress.Web.ASPxGridView
                 w.Write("</tr>");
             }
             w.Write("</table>");
+        }
+
+        // The cells under the detail row's expand link and the command column, where the row has none.
+        void EmptyCells(HtmlTextWriter w, bool command)
+        {
+            if (settingsDetail.ShowDetailRow) w.Write("<td></td>");
+            if (command) w.Write("<td></td>");
         }
 
         string SummaryText(ASPxSummaryItem item, List<string[]> shown)
@@ -330,16 +331,20 @@ namespace DevExpress.Web.ASPxGridView
 
         // Edit rows: the command column's links ask for an edit row or a new row by callback; Update posts
         // its editors' values to RowUpdating (Keys by KeyFieldName) or RowInserting.
+        string Callback(string argument)
+        {
+            return "dx.cb(" + DxClient.Reference(this, ClientInstanceName) + ",'" + argument + "')";
+        }
         string Link(string text, string argument)
         {
-            return "<a href=\"javascript:dx.cb(window['" + (ClientInstanceName ?? ClientID) + "'],'" + argument + "')\">" + text + "</a> ";
+            return "<a href=\"javascript:" + Callback(argument) + "\">" + text + "</a> ";
         }
         void RenderCommandCell(HtmlTextWriter w, int index)
         {
             var command = columns.OfType<GridViewCommandColumn>().First();
             w.Write("<td>" + (command.ShowEditButton ? Link("Edit", "DXSTARTEDIT:" + index) : "") + "</td>");
         }
-        void RenderEditRow(HtmlTextWriter w, List<GridViewDataColumn> cols, string[] row, bool command)
+        void RenderEditRow(HtmlTextWriter w, List<GridViewDataColumn> cols, string[] row)
         {
             w.Write("<tr class=\"dxgvEditingRow\">");
             if (settingsDetail.ShowDetailRow) w.Write("<td></td>");
@@ -391,26 +396,28 @@ namespace DevExpress.Web.ASPxGridView
             else if (argument == "DXCANCEL") editRow = null;
             else if (argument == "DXUPDATE" && editRow != null)
             {
-                var form = Context.Request.Form;
-                var values = new OrderedDictionary(StringComparer.OrdinalIgnoreCase);
-                foreach (var c in DataColumns())
-                {
-                    string value = form[UniqueID + "$E$" + c.FieldName];
-                    values[c.FieldName] = string.IsNullOrEmpty(value) ? null : value;
-                }
                 if (editRow == "new")
                 {
                     var e = new ASPxDataInsertingEventArgs();
-                    foreach (DictionaryEntry v in values) e.NewValues[v.Key] = v.Value;
+                    ReadEditors(e.NewValues);
                     if (RowInserting != null) RowInserting(this, e);
                 }
                 else
                 {
                     var e = new ASPxDataUpdatingEventArgs();
                     e.Keys[KeyFieldName] = Cell(rows[int.Parse(editRow)], KeyFieldName);
-                    foreach (DictionaryEntry v in values) e.NewValues[v.Key] = v.Value;
+                    ReadEditors(e.NewValues);
                     if (RowUpdating != null) RowUpdating(this, e);
                 }
+            }
+        }
+        // The edit row's posted editors, an empty one as null.
+        void ReadEditors(OrderedDictionary newValues)
+        {
+            foreach (var c in DataColumns())
+            {
+                string value = Context.Request.Form[UniqueID + "$E$" + c.FieldName];
+                newValues[c.FieldName] = string.IsNullOrEmpty(value) ? null : value;
             }
         }
     }

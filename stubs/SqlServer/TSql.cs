@@ -19,19 +19,17 @@ static class TSql
     // Applies f to each stretch of the text outside string literals.
     static string OutsideStrings(string sql, Func<string, string> f)
     {
+        if (sql.Length == 0) return f(sql);
+        var code = Code(sql);
         var result = new StringBuilder();
         int start = 0;
-        for (int i = 0; i < sql.Length; i++)
-        {
-            if (sql[i] != '\'') continue;
-            result.Append(f(sql[start..i]));
-            int end = i + 1;
-            while (end < sql.Length && !(sql[end] == '\'' && (end + 1 >= sql.Length || sql[end + 1] != '\''))) end += sql[end] == '\'' ? 2 : 1;
-            result.Append(sql[i..Math.Min(end + 1, sql.Length)]);
-            start = i = Math.Min(end + 1, sql.Length);
-            i--;
-        }
-        return result.Append(f(sql[start..])).ToString();
+        for (int i = 1; i <= sql.Length; i++)
+            if (i == sql.Length || code[i] != code[start])
+            {
+                result.Append(code[start] ? f(sql[start..i]) : sql[start..i]);
+                start = i;
+            }
+        return result.ToString();
     }
 
     public static string Bind(string sql, IDictionary<string, object> values) =>
