@@ -85,9 +85,16 @@ public class DBEngine
 
     DataTable SelectTable(string sql)
     {
+        return SelectTable(new SqlCommand(sql));
+    }
+
+    /// <summary>Runs the command on this engine's connection and returns what it selects.</summary>
+    internal DataTable SelectTable(SqlCommand cmd)
+    {
         using (SqlConnection con = new SqlConnection(strConnection))
-        using (SqlDataAdapter da = new SqlDataAdapter(sql, con))
+        using (SqlDataAdapter da = new SqlDataAdapter(cmd))
         {
+            cmd.Connection = con;
             DataTable dt = new DataTable();
             da.Fill(dt);
             return dt;

@@ -9,12 +9,10 @@ public class GenericStoreProcedure
     public enum ParamDBType { NVARCHAR, CHAR, INT }
     public enum ParamType { In }
 
-    SqlCommand command;
-
-    /// <summary>Builds the procedure call with its parameters, ready for Procedure_DataTable.</summary>
+    /// <summary>Builds the procedure call with its parameters; Procedure_DataTable builds and runs it.</summary>
     public SqlCommand PrepareExecuteSpContent(string[] strSqlParameterInfo, string procedureName)
     {
-        command = new SqlCommand(procedureName);
+        SqlCommand command = new SqlCommand(procedureName);
         command.CommandType = CommandType.StoredProcedure;
         foreach (string info in strSqlParameterInfo)
         {
@@ -29,15 +27,6 @@ public class GenericStoreProcedure
 
     public DataTable Procedure_DataTable(string[] strSqlParameterInfo, string procedureName)
     {
-        if (command == null || command.CommandText != procedureName)
-            PrepareExecuteSpContent(strSqlParameterInfo, procedureName);
-        using (SqlConnection con = new SqlConnection(ConfigurationManager.AppSettings["DBConnectionDefault"]))
-        using (SqlDataAdapter da = new SqlDataAdapter(command))
-        {
-            command.Connection = con;
-            DataTable dt = new DataTable();
-            da.Fill(dt);
-            return dt;
-        }
+        return new DBEngine(ConfigurationManager.AppSettings["DBConnectionDefault"]).SelectTable(PrepareExecuteSpContent(strSqlParameterInfo, procedureName));
     }
 }

@@ -8,19 +8,13 @@ public static class SQLProcedures
 {
     public static DataTable SelectProcedureArr(string procedureName, string[] names, string[] types, string[] values)
     {
-        using (SqlConnection con = new SqlConnection(ConfigurationManager.AppSettings["DBConnectionDefault"]))
-        using (SqlCommand cmd = new SqlCommand(procedureName, con))
-        using (SqlDataAdapter da = new SqlDataAdapter(cmd))
+        SqlCommand cmd = new SqlCommand(procedureName);
+        cmd.CommandType = CommandType.StoredProcedure;
+        for (int i = 0; i < names.Length && names[i] != null; i++)
         {
-            cmd.CommandType = CommandType.StoredProcedure;
-            for (int i = 0; i < names.Length && names[i] != null; i++)
-            {
-                SqlDbType type = types[i] == "I" ? SqlDbType.Int : SqlDbType.VarChar;
-                cmd.Parameters.Add("@" + names[i], type).Value = string.IsNullOrEmpty(values[i]) ? (object)DBNull.Value : values[i];
-            }
-            DataTable dt = new DataTable();
-            da.Fill(dt);
-            return dt;
+            SqlDbType type = types[i] == "I" ? SqlDbType.Int : SqlDbType.VarChar;
+            cmd.Parameters.Add("@" + names[i], type).Value = string.IsNullOrEmpty(values[i]) ? (object)DBNull.Value : values[i];
         }
+        return new DBEngine(ConfigurationManager.AppSettings["DBConnectionDefault"]).SelectTable(cmd);
     }
 }
