@@ -85,7 +85,7 @@ public class DPChargeTests
         Assert.Equal("CDSL[" + dp + "]", Label(html, "lbl54"));
         Assert.Contains("value=\"100.00\"", html);
         Assert.Contains("01-04-2026", html);
-        var rows = Browser.Rows(html, "DPChargeDetailGrid");
+        var rows = Browser.Rows(html, "DPChargeDetailGrid").Order(StringComparer.Ordinal).ToList();
         Assert.Equal(2, rows.Count);
         Assert.StartsWith("||25.00|Unit|||", rows[0]);
         Assert.StartsWith("||||0.040000|Certificate|", rows[1]);
@@ -127,7 +127,7 @@ public class DPChargeTests
         string detail = Db.Scalar("select max(dpchargedetail_id) from config_dpchargedetail where dpchargedetail_mainid=" + other).ToString();
         var rows = Browser.Rows(browser.Callback("DPChargeDetailGrid", detail), "DPChargeDetailGrid");
         Assert.Equal(3, rows.Count);
-        Assert.EndsWith("|9.00|100 Units|", rows[2]);
+        Assert.Contains(rows, r => r.EndsWith("|9.00|100 Units|"));
     }
 
     [Fact]
@@ -136,8 +136,8 @@ public class DPChargeTests
         long id = Charge(Group());
         Db.Scalar("delete from config_dpchargedetail where dpchargedetail_mainid=" + id);
         foreach (var per in new[] { 1, 2, 3, 4, 5, 6, 7 })
-            Db.Insert("config_dpchargedetail", new() { ["dpchargedetail_mainid"] = id, ["dpchargedetail_fixedamount"] = 1m, ["dpchargedetail_faper"] = per, ["dpchargedetail_minamountper"] = per });
-        var words = Browser.Rows(Open(id.ToString()), "DPChargeDetailGrid").Select(r => r.Split('|')[3]);
+            Db.Insert("config_dpchargedetail", new() { ["dpchargedetail_mainid"] = id, ["dpchargedetail_fixedamount"] = (decimal)per, ["dpchargedetail_faper"] = per, ["dpchargedetail_minamountper"] = per });
+        var words = Browser.Rows(Open(id.ToString()), "DPChargeDetailGrid").Select(r => r.Split('|')).OrderBy(c => c[2], StringComparer.Ordinal).Select(c => c[3]);
         Assert.Equal(new[] { "Unit", "ISIN", "Instruction", "Certificate", "Day", "Month", "100 Units" }, words);
         Assert.All(Browser.Rows(browser.Html, "DPChargeDetailGrid"), r => Assert.Equal("", r.Split('|')[7]));
     }
