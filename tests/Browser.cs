@@ -14,6 +14,9 @@ public class Browser
 
     public string Get(string url) => Send(url, null);
 
+    // The same page in a new session, as when the session has ended.
+    public Browser WithoutSession() => new Browser { Html = Html, Url = Url };
+
     public string Post(Dictionary<string, string> fields) => Send(Url, Fields(fields));
 
     public string Click(string button, Dictionary<string, string> fields = null)

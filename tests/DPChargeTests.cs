@@ -75,6 +75,27 @@ public class DPChargeTests
     }
 
     [Fact]
+    public void TwoUsersAddingAtOnceEachSaveTheirOwnClient()
+    {
+        string mine = "0" + Random.Shared.Next(1000000, 9999999), theirs = "0" + Random.Shared.Next(1000000, 9999999);
+        Open("ADD/" + mine + "/Ramesh/CDSL/" + dp);
+        Browser.SignIn().Get("management/DPChargeMain.aspx?id=ADD/" + theirs + "/Suresh/CDSL/" + dp);
+        browser.Click("btnSave", new() { ["txtdoccharges"] = "75" });
+        Assert.Equal(1L, Db.Scalar("select count(*) from config_dpchargemain where dpchargemain_benacgrpid='" + mine + "'"));
+    }
+
+    [Fact]
+    public void AnAmountThatIsNoNumberIsReportedAndNothingSaved()
+    {
+        string group = Group(), client = "1" + Random.Shared.Next(1000000, 9999999);
+        Open("ADD/" + group + "/CDSL/" + dp);
+        Assert.Contains("<script>alert('", browser.Click("btnSave", new() { ["txtaccopeningcharge"] = "5OO" }));
+        browser.Get("management/DPChargeMain.aspx?id=" + Charge(Group()) + "&charge=1&CusID=" + client + "&SegID=" + dp);
+        Assert.Contains("<script>alert('", browser.Click("btnSave", new() { ["txtaccopeningcharge"] = "5OO" }));
+        Assert.Equal(0L, Db.Scalar("select count(*) from config_dpchargemain where dpchargemain_benacgrpid in ('" + group + "','" + client + "')"));
+    }
+
+    [Fact]
     public void OpenASavedChargeWithItsDetailLines()
     {
         string client = "0" + Random.Shared.Next(1000000, 9999999);

@@ -65,6 +65,14 @@ public class DormantClientsTests
     }
 
     [Fact]
+    public void WithoutASignedInUserNoStatusIsSet()
+    {
+        string dormant = Client(200);
+        browser.WithoutSession().Callback("CbpButtons", "S~", Form("S"));
+        Assert.Equal(1, Status(dormant));
+    }
+
+    [Fact]
     public void ACompanyWithNoDormantClientsAnswersNoData()
     {
         Client(5);

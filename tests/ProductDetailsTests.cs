@@ -98,6 +98,29 @@ public class ProductDetailsTests
     }
 
     [Fact]
+    public void RenameOnlyThisProductShowingTheNameAsText()
+    {
+        string name = (string)Value("select products_name from master_products where products_id=" + product);
+        int twin = (int)Db.Insert("master_products", new() { ["products_name"] = name }, "products_id");
+        Open("Exc");
+        browser.WithoutSession().Click("btnSave", new() { ["txtProductName"] = "Stranger" });
+        Assert.Equal(name, Value("select products_name from master_products where products_id=" + product));
+        Assert.Contains("&lt;b&gt;Wipro&lt;/b&gt;", browser.Click("btnSave", new() { ["txtProductName"] = "<b>Wipro</b>" }));
+        Assert.Equal(name, Value("select products_name from master_products where products_id=" + twin));
+        Assert.DoesNotContain("<b>Wipro</b>", Open("IC"));
+    }
+
+    [Fact]
+    public void EditAListingWithoutSttOrStamp()
+    {
+        Db.Insert("master_equity", new() { ["equity_productid"] = product, ["equity_exchsegmentid"] = nse, ["equity_tickersymbol"] = "TCS" });
+        Open("Exc");
+        Save("grdExchDetails", "DXSTARTEDIT:0", new() { ["Exchange_ShortName"] = nse.ToString(), ["Equity_TradingLot"] = "25", ["active"] = "", ["Equity_Stamp"] = "" });
+        Assert.Equal(25m, Value("select equity_tradinglot from master_equity where equity_productid=" + product));
+        Assert.Equal(DBNull.Value, Value("select equity_stt from master_equity where equity_productid=" + product));
+    }
+
+    [Fact]
     public void CancelClosesTheRenameRow()
     {
         Open("IC");

@@ -113,6 +113,15 @@ public class StampRegisterTests
     }
 
     [Fact]
+    public void AfterTheSessionEndsTheRegisterSendsToSignIn()
+    {
+        Summary(Client("Lata"), "Exch", 1m, 1m);
+        string html = browser.WithoutSession().Callback("StampRegisterGrid", "", new() { ["cmbDate"] = date.ToString("dd-MM-yyyy"), ["cmbtype"] = "Exch" });
+        Assert.Contains("btnLogin", html);
+        Assert.DoesNotContain("Lata", html);
+    }
+
+    [Fact]
     public void ADateWithNoStampsGivesAnEmptyGrid()
     {
         Summary(Client("Indu"), "Exch", 1m, 1m);

@@ -126,6 +126,10 @@ public class StpFilesTests
     }
 
     [Fact]
+    public void AfterTheSessionEndsShowSendsToSignIn() =>
+        Assert.Contains("btnLogin", browser.WithoutSession().Click("btnshow", new() { ["ddlType"] = "0" }));
+
+    [Fact]
     public void GeneratedNotesComeUntickedAndOtherCompaniesAreLeftOut()
     {
         string client = Client("F");

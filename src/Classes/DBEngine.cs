@@ -20,18 +20,21 @@ public class DBEngine
         return GetDataTable(cTableName, cFieldName, cWhereClause, null);
     }
 
-    public DataTable GetDataTable(string cTableName, string cFieldName, string cWhereClause, string cOrderBy)
+    /// <summary>The where clause may name @parameters, given after it.</summary>
+    public DataTable GetDataTable(string cTableName, string cFieldName, string cWhereClause, string cOrderBy, params SqlParameter[] parameters)
     {
         string sql = "select " + cFieldName + " from " + cTableName + Where(cWhereClause);
         if (!string.IsNullOrEmpty(cOrderBy))
             sql += " order by " + cOrderBy;
-        return SelectTable(sql);
+        SqlCommand cmd = new SqlCommand(sql);
+        cmd.Parameters.AddRange(parameters);
+        return SelectTable(cmd);
     }
 
     /// <summary>The rows of the fields asked for, NoOfFields columns wide; "n" at [0,0] when there is none.</summary>
-    public string[,] GetFieldValue(string cTableName, string cFieldName, string cWhereClause, int NoOfFields)
+    public string[,] GetFieldValue(string cTableName, string cFieldName, string cWhereClause, int NoOfFields, params SqlParameter[] parameters)
     {
-        DataTable dt = GetDataTable(cTableName, cFieldName, cWhereClause);
+        DataTable dt = GetDataTable(cTableName, cFieldName, cWhereClause, null, parameters);
         int width = Math.Max(NoOfFields, dt.Columns.Count);
         if (dt.Rows.Count == 0)
         {
@@ -51,9 +54,9 @@ public class DBEngine
         return Execute("insert into " + cTableName + "(" + cFieldName + ") values(" + cValues + ")");
     }
 
-    public int SetFieldValue(string cTableName, string cFieldName, string cWhereClause)
+    public int SetFieldValue(string cTableName, string cFieldName, string cWhereClause, params SqlParameter[] parameters)
     {
-        return Execute("update " + cTableName + " set " + cFieldName + Where(cWhereClause));
+        return Execute("update " + cTableName + " set " + cFieldName + Where(cWhereClause), parameters);
     }
 
     public int InsertDataFromAnotherTable(string cTargetTable, string cSourceTable, string cFieldName, string cWhereClause)
@@ -101,11 +104,12 @@ public class DBEngine
         }
     }
 
-    int Execute(string sql)
+    int Execute(string sql, params SqlParameter[] parameters)
     {
         using (SqlConnection con = new SqlConnection(strConnection))
         using (SqlCommand cmd = new SqlCommand(sql, con))
         {
+            cmd.Parameters.AddRange(parameters);
             con.Open();
             return cmd.ExecuteNonQuery();
         }

@@ -91,6 +91,7 @@ public partial class Management_ModifyClientStatus : System.Web.UI.Page, System.
         if (HttpContext.Current.Session["userid"] == null)
         {
             Page.ClientScript.RegisterStartupScript(GetType(), "SighOff", "<script>SignOff();</script>");
+            Response.Redirect("~/Login.aspx", true);
         }
         Page.ClientScript.RegisterStartupScript(GetType(), "heightL", "<script>height();</script>");
         if (!IsPostBack)

@@ -15,7 +15,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
     int ID;
     DBEngine oDBEngine = new DBEngine(System.Configuration.ConfigurationSettings.AppSettings["DBConnectionDefault"]);
     Converter objConverter = new Converter();
-    static string strID;
+    string strID { get { return (string)ViewState["strID"]; } set { ViewState["strID"] = value; } }
     string onlyseg;
     string ar5;
     string ar4;
@@ -114,7 +114,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                 ar1 = Splitedval[Splitedval.Length - 1];
                 strval = "0";
             }
-            dppopulate = oDBEngine.GetFieldValue("Config_DPChargeMain" ,"DPChargeMain_ID",  "DPChargeMain_BenAcGrpID='"+ar4+"' and DPChargeMain_DPID='"+ ar1+"'",1);
+            dppopulate = oDBEngine.GetFieldValue("Config_DPChargeMain" ,"DPChargeMain_ID",  "DPChargeMain_BenAcGrpID=@BenAcGrpID and DPChargeMain_DPID=@DPID",1, new SqlParameter("@BenAcGrpID", ar4), new SqlParameter("@DPID", ar1));
             if (dppopulate[0, 0] != "n")
             {
             }
@@ -194,7 +194,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                 ar4 = split[split.Length - 4];
                 ar3 = split[split.Length - 3];
                 select = oDBEngine.GetFieldValue("Master_ChargeGroup", "ChargeGroup_Name",
-                    "ChargeGroup_Code='" + ar3 + "' and ChargeGroup_Type=3", 1);
+                    "ChargeGroup_Code=@Code and ChargeGroup_Type=3", 1, new SqlParameter("@Code", ar3));
                 ar2 = split[split.Length - 2];
                 ar1 = split[split.Length - 1];
                 lbl52.Text = select[0, 0] + "[" + ar3 + "]";
@@ -282,26 +282,26 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                 TxtMSFee.Text = dppopulate[0, 24];
             }
             dpid = dppopulate[0, 0];
-            drp = oDBEngine.GetFieldValue("tbl_master_companyDp", "dp_depository+'['+dp_dpid+']'", "dp_dpid='" + dpid + "'", 1);
+            drp = oDBEngine.GetFieldValue("tbl_master_companyDp", "dp_depository+'['+dp_dpid+']'", "dp_dpid=@DPID", 1, new SqlParameter("@DPID", dpid));
             lbl54.Text = drp[0, 0];
             dpacgrp = dppopulate[0, 1];
             if (dpacgrp.StartsWith("0"))
             {
                 strquery = dppopulate[0, 0] + dpacgrp;
                 accgrp = oDBEngine.GetFieldValue("Master_CdslClients",
-                    "(isnull(CdslClients_FirstHolderName,''))+'[' + substring(CdslClients_BOID,9,8)+']'as d", "CdslClients_BOID='" + strquery + "'", 1);
+                    "(isnull(CdslClients_FirstHolderName,''))+'[' + substring(CdslClients_BOID,9,8)+']'as d", "CdslClients_BOID=@BOID", 1, new SqlParameter("@BOID", strquery));
             }
             else
                 if (dpacgrp.StartsWith("1"))
                 {
                     accgrp = oDBEngine.GetFieldValue("Master_NsdlClients",
-                        "(isnull(NsdlClients_BenFirstHolderName,''))+'[' + cast(NsdlClients_BenAccountID as varchar) +']'as d", "NsdlClients_BenAccountID='" + dpacgrp + "'", 1);
+                        "(isnull(NsdlClients_BenFirstHolderName,''))+'[' + cast(NsdlClients_BenAccountID as varchar) +']'as d", "NsdlClients_BenAccountID=@BenAccountID", 1, new SqlParameter("@BenAccountID", dpacgrp));
 
                 }
                 else
                 {
                     accgrp = oDBEngine.GetFieldValue("Master_ChargeGroup", "ChargeGroup_Name +'[' +ChargeGroup_Code +']'",
-                        "ChargeGroup_Code='" + dpacgrp + "'and ChargeGroup_Type='3'", 1);
+                        "ChargeGroup_Code=@Code and ChargeGroup_Type='3'", 1, new SqlParameter("@Code", dpacgrp));
 
                 }
             lbl52.Text = accgrp[0, 0];
@@ -340,7 +340,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
     {
         string str = e.Parameters.ToString();
         string[,] value;
-        value = oDBEngine.GetFieldValue("Config_DPChargeDetail", "DPChargeDetail_MainID", "DPChargeDetail_ID='" + str + "'", 1);
+        value = oDBEngine.GetFieldValue("Config_DPChargeDetail", "DPChargeDetail_MainID", "DPChargeDetail_ID=@DetailID", 1, new SqlParameter("@DetailID", str));
         DPChargeDetailDataSource.SelectCommand = "select DPChargeDetail_ID,case when DPChargeDetail_MaxAmount =0.00 then ''"
             + "else case when DPChargeDetail_MaxAmountPer=1 then 'Unit' when DPChargeDetail_MaxAmountPer=2 then 'ISIN' when DPChargeDetail_MaxAmountPer=3 then 'Instruction' "
             + "when  DPChargeDetail_MaxAmountPer=4 then 'Certificate' when DPChargeDetail_MaxAmountPer=5 then 'Day' when  DPChargeDetail_MaxAmountPer=7 then '100 Units' else 'Month' end end as DPChargeDetail_MaxAmountPer,"
@@ -392,7 +392,6 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                 Session["cdate"] = createdate;
                 string s = System.Configuration.ConfigurationSettings.AppSettings["DBConnectionDefault"];
                 SqlConnection con = new SqlConnection(s);
-                con.Open();
                 SqlCommand cmd = new SqlCommand("DPChargeMainInsertdetail", con);
                 cmd.CommandType = CommandType.StoredProcedure;
                 SqlParameter outputIdParam = new SqlParameter("@ResultId", System.Data.SqlDbType.BigInt);
@@ -589,7 +588,11 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                 {
                     cmd.Parameters.AddWithValue("@DPChargeMain_SETT", "0");
                 }
-                cmd.ExecuteNonQuery();
+                using (con)
+                {
+                    con.Open();
+                    cmd.ExecuteNonQuery();
+                }
                 hddnid.Value = outputIdParam.Value.ToString();
 
                 if (hddnid.Value != "")
@@ -601,6 +604,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
             }
             catch (Exception e1)
             {
+                ClientScript.RegisterStartupScript(this.GetType(), "js", "<script>alert('" + HttpUtility.JavaScriptStringEncode(e1.Message) + "')</script>");
             }
 
         }
@@ -708,31 +712,35 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                 }
 
                 string moveexist = "DPChargeMain_DateFrom='" + Dateedit.Value
-               + "',DPChargeMain_ACOP=" + accopeningcharge
-               + ",DPChargeMain_DOCM=" + doccharges
+               + "',DPChargeMain_ACOP=@ACOP"
+               + ",DPChargeMain_DOCM=@DOCM"
                + ", DPChargeMain_AMC="
-               + annualmintchrg + ",DPChargeMain_AMCFrequency= " + ddlfrequncy.SelectedItem.Value.ToString()
+               + "@AMC,DPChargeMain_AMCFrequency= " + ddlfrequncy.SelectedItem.Value.ToString()
                + ",DPChargeMain_AMCCalculationBasis=" + ddlcalbasis.SelectedItem.Value.ToString()
                + ",DPChargeMain_AMCChargeBasis=" + ddlchargebasis.SelectedItem.Value.ToString()
-               + ",DPChargeMain_INBK=" + ibic
+               + ",DPChargeMain_INBK=@INBK"
                + ",DPChargeMain_INBKApplicableFrom=" + ddlappfrom.SelectedItem.Value.ToString()
-               + ",DPChargeMain_SecurityDeposit=" + securityamt
+               + ",DPChargeMain_SecurityDeposit=@SecurityDeposit"
                + ",DPChargeMain_DepositType=" + ddldeposittype.SelectedItem.Value.ToString()
                + ",DPChargeMain_BillingCycle=" + ddlbillingcycle.SelectedItem.Value.ToString()
-               + ",DPChargeMain_MinBillAmount=" + minbillamt
-               + ",DPChargeMain_MaxBillAmount=" + maxbillam
+               + ",DPChargeMain_MinBillAmount=@MinBillAmount"
+               + ",DPChargeMain_MaxBillAmount=@MaxBillAmount"
                + ",DPChargeMain_ServTaxBasis=" + ddlservicetax.SelectedItem.Value.ToString()
-               + ",DPChargeMain_BillingDay=" + billingday
-               + ",DPChargeMain_PaymentDueDay=" + paymentday
-               + ",DPChargeMain_DelayCharge=" + delaychrate
+               + ",DPChargeMain_BillingDay=@BillingDay"
+               + ",DPChargeMain_PaymentDueDay=@PaymentDueDay"
+               + ",DPChargeMain_DelayCharge=@DelayCharge"
                + ",DPChargeMain_CreateUser=" + createuser + "" + ",DPChargeMain_ModifyUser=" + lastmodifyuser + "" + ",DPChargeMain_ModifyDateTime='" + modifydate + "'"
                + ",DPChargeMain_AMCApplicableFrom=" + ddlamcapp.SelectedItem.Value.ToString()
                + ",DPChargeMain_TrnRndOff=" + ddltransrndoff.SelectedItem.Value.ToString()
                + ",DPChargeMain_NetRndOff=" + ddlnetrndoff.SelectedItem.Value.ToString()
-               + ",DPChargeMain_KRAC=" + KraCharges + ",DPChargeMain_SETT=" + MF + "";
+               + ",DPChargeMain_KRAC=@KRAC,DPChargeMain_SETT=" + MF + "";
 
                 oDBEngine.InsertDataFromAnotherTable(@"Config_DPChargeMain_Log(DPChargeMain_ID, DPChargeMain_DPID, DPChargeMain_BenAcGrpID, DPChargeMain_DateFrom, DPChargeMain_DateTo, DPChargeMain_ACOP, DPChargeMain_DOCM, DPChargeMain_AMC, DPChargeMain_AMCApplicableFrom, DPChargeMain_AMCFrequency, DPChargeMain_AMCCalculationBasis, DPChargeMain_AMCChargeBasis, DPChargeMain_INBK, DPChargeMain_INBKApplicableFrom, DPChargeMain_SecurityDeposit, DPChargeMain_DepositType,DPChargeMain_BillingCycle,DPChargeMain_MinBillAmount,DPChargeMain_MaxBillAmount,DPChargeMain_ServTaxBasis,DPChargeMain_BillingDay,DPChargeMain_PaymentDueDay,DPChargeMain_DelayCharge,DPChargeMain_TrnRndOff,DPChargeMain_NetRndOff,DPChargeMain_CreateUser,DPChargeMain_CreateDateTime,DPChargeMain_ModifyUser,DPChargeMain_ModifyDateTime,DPChargeMain_KRAC,DPChargeMain_SETT,DPChargeMain_status)", "Config_DPChargeMain", "*,'U'", " DPChargeMain_ID='" + Session["KeyVal"].ToString() + "'");
-                oDBEngine.SetFieldValue("Config_DPChargeMain", moveexist, " DPChargeMain_ID='" + Session["KeyVal"].ToString() + "'");
+                oDBEngine.SetFieldValue("Config_DPChargeMain", moveexist, " DPChargeMain_ID='" + Session["KeyVal"].ToString() + "'",
+                    new SqlParameter("@ACOP", accopeningcharge), new SqlParameter("@DOCM", doccharges), new SqlParameter("@AMC", annualmintchrg),
+                    new SqlParameter("@INBK", ibic), new SqlParameter("@SecurityDeposit", securityamt), new SqlParameter("@MinBillAmount", minbillamt),
+                    new SqlParameter("@MaxBillAmount", maxbillam), new SqlParameter("@BillingDay", billingday), new SqlParameter("@PaymentDueDay", paymentday),
+                    new SqlParameter("@DelayCharge", delaychrate), new SqlParameter("@KRAC", KraCharges));
 
                 Response.Redirect("DPChargeMain.aspx?id=" + Session["KeyVal"], false);
             }
@@ -744,7 +752,6 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                     Session["cdate"] = createdate;
                     string s = System.Configuration.ConfigurationSettings.AppSettings["DBConnectionDefault"];
                     SqlConnection con = new SqlConnection(s);
-                    con.Open();
                     SqlCommand cmd = new SqlCommand("DPChargeMainInsert", con);
                     cmd.CommandType = CommandType.StoredProcedure;
                     SqlParameter outputIdParam = new SqlParameter("@ResultId", System.Data.SqlDbType.BigInt);
@@ -939,7 +946,11 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                     {
                         cmd.Parameters.AddWithValue("@DPChargeMain_SETT", "0");
                     }
-                    cmd.ExecuteNonQuery();
+                    using (con)
+                    {
+                        con.Open();
+                        cmd.ExecuteNonQuery();
+                    }
                     hddnid.Value = outputIdParam.Value.ToString();
 
                     if (hddnid.Value != "")
@@ -951,6 +962,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                 }
                 catch (Exception e2)
                 {
+                    ClientScript.RegisterStartupScript(this.GetType(), "js", "<script>alert('" + HttpUtility.JavaScriptStringEncode(e2.Message) + "')</script>");
                 }
             }
         }

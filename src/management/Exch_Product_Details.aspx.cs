@@ -47,6 +47,7 @@ public partial class management_Exch_Product_Details : System.Web.UI.Page
         if (HttpContext.Current.Session["userid"] == null)
         {
             Page.ClientScript.RegisterStartupScript(GetType(), "SighOff", "<script>SignOff();</script>");
+            Response.Redirect("~/Login.aspx", true);
         }
         DataTable productDt = new DataTable();         
         productDt = oDBEngine.GetDataTable("Master_Products", "Products_Name", "Products_ID=" + SqlNumber(Request.QueryString["id"].ToString()));
@@ -84,7 +85,7 @@ public partial class management_Exch_Product_Details : System.Web.UI.Page
             {
                 tblShowDt.Style["display"] = "none";
             }
-            tdPN.InnerHtml = "<span style='font-size: 10pt; font-family: Arial'><B>Product Name:</B> " + ViewState["ProductName"] + "</span>";
+            tdPN.InnerHtml = "<span style='font-size: 10pt; font-family: Arial'><B>Product Name:</B> " + HttpUtility.HtmlEncode(ViewState["ProductName"].ToString()) + "</span>";
             txtProductName.Text = ViewState["ProductName"].ToString();
 
             if (Request.QueryString["Flag"].ToString() == "Exc")
@@ -446,15 +447,15 @@ public partial class management_Exch_Product_Details : System.Web.UI.Page
     {
         string exc = e.NewValues["Exchange_ShortName"].ToString();
         string serid = e.Keys["Equity_SeriesID"].ToString();
-        string vStt = e.NewValues["active"].ToString();
-        string vStamp = e.NewValues["Equity_Stamp"].ToString();
+        string vStt = Convert.ToString(e.NewValues["active"]);
+        string vStamp = Convert.ToString(e.NewValues["Equity_Stamp"]);
 
         string qty = "Equity_ProductID=" + Id + ",Equity_ExchSegmentID=" + SqlNumber(exc.ToString());
-        if (e.NewValues["active"].ToString() != null)
+        if (e.NewValues["active"] != null)
         {
             qty = qty + ",Equity_STT='" + vStt.ToString().Replace("'", "''") + "'";
         }
-        if (e.NewValues["Equity_Stamp"].ToString() != null)
+        if (e.NewValues["Equity_Stamp"] != null)
         {
             qty = qty + ",Equity_Stamp='" + vStamp.ToString().Replace("'", "''") + "'";
         }
@@ -620,7 +621,7 @@ public partial class management_Exch_Product_Details : System.Web.UI.Page
             Remarks = "";
         }
         qty = Id.ToString();
-        qty = qty + ",'" + e.NewValues["CorpAction_Type"].ToString().Replace("'", "''") + "'," + RecordDate + "," + BCStart + "," + BCEnd + "," + ExDate + "," + NDStart + "," + NDEnd + ",'" + DividendRate.Trim().Replace("'", "''") + "','" + DividendAmount.Trim().Replace("'", "''") + "','" + Ratio.Trim().Replace("'", "''") + "','" + Remarks.Trim().Replace("'", "''") + "'," + Session["userId"].ToString() + ",'" + oDBEngine.GetDate().ToString() + "'";
+        qty = qty + ",'" + Convert.ToString(e.NewValues["CorpAction_Type"]).Replace("'", "''") + "'," + RecordDate + "," + BCStart + "," + BCEnd + "," + ExDate + "," + NDStart + "," + NDEnd + ",'" + DividendRate.Trim().Replace("'", "''") + "','" + DividendAmount.Trim().Replace("'", "''") + "','" + Ratio.Trim().Replace("'", "''") + "','" + Remarks.Trim().Replace("'", "''") + "'," + Session["userId"].ToString() + ",'" + oDBEngine.GetDate().ToString() + "'";
         oDBEngine.InsurtFieldValue("Trans_CorporateActions", " CorpAction_ProductSeriesID,CorpAction_Type,CorpAction_RecordDate,CorpAction_BCStart,CorpAction_BCEnd,CorpAction_ExDate,CorpAction_NDStart,CorpAction_NDEnd,CorpAction_DividendRate,CorpAction_DividendAmount,CorpAction_Ratio,CorpAction_Remarks, CorpAction_CreateUser, CorpAction_CreateDateTime", qty);
         e.Cancel = true;
         grdCropActionDetails.CancelEdit();
@@ -754,9 +755,9 @@ public partial class management_Exch_Product_Details : System.Web.UI.Page
         }
         else
         {
-            oDBEngine.SetFieldValue("Master_Products", "Products_Name='" + txtProductName.Text.Replace("'", "") + "'", "Products_Name='" + ViewState["ProductName"].ToString() + "'");
+            oDBEngine.SetFieldValue("Master_Products", "Products_Name='" + txtProductName.Text.Replace("'", "") + "'", "Products_ID=" + SqlNumber(Request.QueryString["id"].ToString()));
         }
-        tdPN.InnerHtml = "<span style='font-size: 10pt; font-family: Arial'><B>Product Name:</B> " + txtProductName.Text + "</span>";
+        tdPN.InnerHtml = "<span style='font-size: 10pt; font-family: Arial'><B>Product Name:</B> " + HttpUtility.HtmlEncode(txtProductName.Text) + "</span>";
         tr_PN.Visible = false;
     }
     private static string SqlNumber(string value)

@@ -8,6 +8,8 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Data.SqlClient;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using Microsoft.SqlServer.Server;
 using EntityLayer.CommonELS;
 using System.IO;
@@ -64,6 +66,7 @@ public partial class management_StpFiles : System.Web.UI.Page
         if (HttpContext.Current.Session["userid"] == null)
         {
             Page.ClientScript.RegisterStartupScript(this.GetType(), "SighOff", "<script>SignOff();</script>");
+            Response.Redirect("~/Login.aspx", true);
         }
         if (!IsPostBack)
         {
@@ -90,7 +93,10 @@ public partial class management_StpFiles : System.Web.UI.Page
         }
         else
         {//SELECTED
-            dtcontract = oDBEngine.GetDataTable("Trans_ContractNotes,TBL_MASTER_CONTACT", " distinct ContractNotes_CustomerID,ContractNotes_Number,(isnull(rtrim(cnt_firstName),'')+isnull(rtrim(cnt_middleName),'')+isnull(rtrim(cnt_lastName),'')) AS CLIENTNAME,isnull(rtrim(cnt_UCC),'') AS UCC,case when ContractNotes_StpGenerateDateTime is null then null else convert(VARCHAR(20),ContractNotes_StpGenerateDateTime,100) end as StpGenerateDateTime,case when ContractNotes_StpType='N' then 'NSEiT' when ContractNotes_StpType='F' then 'FT-ISO15022' ELSE 'STeADY' END AS StpType", " ContractNotes_SettlementNumber='" + Session["LastSettNo"].ToString().Substring(0, 7) + "' and ContractNotes_SettlementType='" + Session["LastSettNo"].ToString().Substring(7, 1) + "' and cnt_internalid=ContractNotes_CustomerID and  ContractNotes_CompanyID='" + Session["LastCompany"].ToString() + "' and ContractNotes_SegmentID='" + Convert.ToInt32(Session["usersegid"].ToString()) + "' AND cnt_stpprovider IS NOT NULL AND ContractNotes_CustomerID IN(" + clientid.Value + ") and ContractNotes_Status is null", "ContractNotes_CustomerID");
+            List<SqlParameter> clients = new List<SqlParameter>();
+            foreach (Match client in Regex.Matches(clientid.Value, "'((?:[^']|'')*)'"))
+                clients.Add(new SqlParameter("@client" + clients.Count, client.Groups[1].Value.Replace("''", "'")));
+            dtcontract = oDBEngine.GetDataTable("Trans_ContractNotes,TBL_MASTER_CONTACT", " distinct ContractNotes_CustomerID,ContractNotes_Number,(isnull(rtrim(cnt_firstName),'')+isnull(rtrim(cnt_middleName),'')+isnull(rtrim(cnt_lastName),'')) AS CLIENTNAME,isnull(rtrim(cnt_UCC),'') AS UCC,case when ContractNotes_StpGenerateDateTime is null then null else convert(VARCHAR(20),ContractNotes_StpGenerateDateTime,100) end as StpGenerateDateTime,case when ContractNotes_StpType='N' then 'NSEiT' when ContractNotes_StpType='F' then 'FT-ISO15022' ELSE 'STeADY' END AS StpType", " ContractNotes_SettlementNumber='" + Session["LastSettNo"].ToString().Substring(0, 7) + "' and ContractNotes_SettlementType='" + Session["LastSettNo"].ToString().Substring(7, 1) + "' and cnt_internalid=ContractNotes_CustomerID and  ContractNotes_CompanyID='" + Session["LastCompany"].ToString() + "' and ContractNotes_SegmentID='" + Convert.ToInt32(Session["usersegid"].ToString()) + "' AND cnt_stpprovider IS NOT NULL AND ContractNotes_CustomerID IN(" + string.Join(",", clients.ConvertAll(p => p.ParameterName)) + ") and ContractNotes_Status is null", "ContractNotes_CustomerID", clients.ToArray());
         }
 
         if (dtcontract.Rows.Count > 0)
@@ -454,7 +460,7 @@ public partial class management_StpFiles : System.Web.UI.Page
                     cmd.CommandType = CommandType.StoredProcedure;
                     cmd.Parameters.AddWithValue("@segid", Convert.ToInt32(Session["usersegid"].ToString()));
                     cmd.Parameters.AddWithValue("@file_type", "STPFILES");
-                    cmd.Parameters.AddWithValue("@file_name", ds.Tables[0].Rows[0]["FILENAME1"].ToString());
+                    cmd.Parameters.AddWithValue("@file_name", ds.Tables[0].Rows[0]["FILENAME1"].ToString() + "_" + ds.Tables[0].Rows[0]["FILEDATE"].ToString() + ".CSV");
                     cmd.Parameters.AddWithValue("@userid", HttpContext.Current.Session["userid"]);
                     cmd.Parameters.AddWithValue("@batch_number", ds.Tables[0].Rows[0]["BatchNumber"].ToString());
                     cmd.Parameters.AddWithValue("@file_path", savefilepath);

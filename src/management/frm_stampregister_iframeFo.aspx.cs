@@ -39,6 +39,7 @@ public partial class management_frm_stampregister_iframeFo : System.Web.UI.Page
         {
 
             ClientScript.RegisterStartupScript(GetType(), "SighOff", "<script>SignOff();</script>");
+            Response.Redirect("~/Login.aspx", true);
         }
         if (!IsPostBack)
         {

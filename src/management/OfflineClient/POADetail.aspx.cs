@@ -31,9 +31,9 @@ public partial class management_OfflineClient_POADetail : System.Web.UI.Page
             if (Request.QueryString["id"] == "ADD")
             {
                 DisableTabPages();
-                base.OnPreInit(e);
             }
         }
+        base.OnPreInit(e);
     }
 
     public void DisableTabPages()
