@@ -430,7 +430,6 @@ public partial class management_StpFiles : System.Web.UI.Page
                         {
                             if (ds.Tables[t].Columns[i].ColumnName == "linenumber")
                             {
-                                linenumber = (linenumber + 1) - 1;
                                 dr[i] = linenumber;
                                 linenumber = linenumber + 1;
                             }
