@@ -749,14 +749,7 @@ public partial class management_Exch_Product_Details : System.Web.UI.Page
     }
     protected void btnSave_Click(object sender, EventArgs e)
     {
-        if (ViewState["ProductName"].ToString().Contains("'"))
-        {
-            oDBEngine.SetFieldValue("Master_Products", "Products_Name='" + txtProductName.Text.Replace("'", "") + "'", "Products_ID=" + SqlNumber(Request.QueryString["id"].ToString()));
-        }
-        else
-        {
-            oDBEngine.SetFieldValue("Master_Products", "Products_Name='" + txtProductName.Text.Replace("'", "") + "'", "Products_ID=" + SqlNumber(Request.QueryString["id"].ToString()));
-        }
+        oDBEngine.SetFieldValue("Master_Products", "Products_Name='" + txtProductName.Text.Replace("'", "") + "'", "Products_ID=" + SqlNumber(Request.QueryString["id"].ToString()));
         tdPN.InnerHtml = "<span style='font-size: 10pt; font-family: Arial'><B>Product Name:</B> " + HttpUtility.HtmlEncode(txtProductName.Text) + "</span>";
         tr_PN.Visible = false;
     }
