@@ -110,13 +110,13 @@ public partial class Management_ModifyClientStatus : System.Web.UI.Page, System.
         DataTable dt = (DataTable)Session["ExecProc"];
         GenericExcelExport oGenericExcelExport = new GenericExcelExport();
         oGenericMethod = new GenericMethod();
-        string tableName = "";
+        string folderPath = "";
         string strDate = oGenericMethod.GetDate(113).ToString();
         string strDateSub = strDate.Replace(":", "");
         strDateSub = strDateSub.Replace(" ", "");
         string FileName = "ClientStatus_" + strDateSub;
 
-        tableName = "~/Documents/";
+        folderPath = "~/Documents/";
 
         string[] strHeaderRow = new string[] { "Clients Status till Date (" + DtTradeDate.Date.ToString("dd-MM-yyyy") + ")" };
        
@@ -137,7 +137,7 @@ public partial class Management_ModifyClientStatus : System.Web.UI.Page, System.
                                                 "7","35","7","35","15","15","30","15","15"
                                             };
 
-        oGenericExcelExport.ExportToExcel(strColVisible, strColNameWidth, strColNameAlignment, dt, Server.MapPath(tableName), Version, FileName, strHeaderRow, null);
+        oGenericExcelExport.ExportToExcel(strColVisible, strColNameWidth, strColNameAlignment, dt, Server.MapPath(folderPath), Version, FileName, strHeaderRow, null);
     }
     protected void CbpButtons_Callback(object source, CallbackEventArgsBase e)
     {

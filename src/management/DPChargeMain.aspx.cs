@@ -29,7 +29,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
     string ar9;
     string dpacgrp;
     string[,] accgrp;
-    string abcd;
+    string benacgrpid;
     string createdate;
     string createuser;
     string lastmodifyuser;
@@ -128,7 +128,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
             if (strID.Contains("@"))
             {
                 onlyseg = strID.Split('@')[1];
-                abcd = onlyseg.Split('&')[0];
+                benacgrpid = onlyseg.Split('&')[0];
                 onlyseg = Request.QueryString["SegID"].ToString();
                 onlyseg = onlyseg.Split('@')[0];
             }
@@ -150,7 +150,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
             + " left outer join Master_DPCharge as mdpc on cdp.DPChargeDetail_ChargeType=mdpc.DPCharge_Code where "
             + " DPChargeDetail_MainID in (select top 1 DPChargeMain_ID from Config_DPChargeMain where DPChargeMain_BenAcGrpID = @BenAcGrpID and DPChargeMain_DPID = @DPID )";
                 DPChargeDetailDataSource.SelectParameters.Clear();
-                DPChargeDetailDataSource.SelectParameters.Add(new Parameter("BenAcGrpID", TypeCode.String, abcd) { ConvertEmptyStringToNull = false });
+                DPChargeDetailDataSource.SelectParameters.Add(new Parameter("BenAcGrpID", TypeCode.String, benacgrpid) { ConvertEmptyStringToNull = false });
                 DPChargeDetailDataSource.SelectParameters.Add(new Parameter("DPID", TypeCode.String, onlyseg) { ConvertEmptyStringToNull = false });
             }
             else
@@ -182,7 +182,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
         string[,] dppopulate;
         string[,] select;
         string[,] drp;
-        string strquery;
+        string boid;
         if (splitval.Contains("ADD"))
         {
             string val = Request.QueryString["id"];
@@ -287,9 +287,9 @@ public partial class management_DPChargeMain : System.Web.UI.Page
             dpacgrp = dppopulate[0, 1];
             if (dpacgrp.StartsWith("0"))
             {
-                strquery = dppopulate[0, 0] + dpacgrp;
+                boid = dppopulate[0, 0] + dpacgrp;
                 accgrp = oDBEngine.GetFieldValue("Master_CdslClients",
-                    "(isnull(CdslClients_FirstHolderName,''))+'[' + substring(CdslClients_BOID,9,8)+']'as d", "CdslClients_BOID=@BOID", 1, new SqlParameter("@BOID", strquery));
+                    "(isnull(CdslClients_FirstHolderName,''))+'[' + substring(CdslClients_BOID,9,8)+']'as d", "CdslClients_BOID=@BOID", 1, new SqlParameter("@BOID", boid));
             }
             else
                 if (dpacgrp.StartsWith("1"))
