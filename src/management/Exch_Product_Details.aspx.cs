@@ -361,84 +361,84 @@ public partial class management_Exch_Product_Details : System.Web.UI.Page
     {
         string EmptyStr = "";
         string exc = e.NewValues["Exchange_ShortName"].ToString();
-        string qty;
-        qty = Id.ToString();
+        string values;
+        values = Id.ToString();
 
-        qty = qty + "," + SqlNumber(exc.ToString());
+        values = values + "," + SqlNumber(exc.ToString());
         if (e.NewValues["Equity_TickerSymbol"] != null)
         {
-            qty = qty + ",'" + e.NewValues["Equity_TickerSymbol"].ToString().Replace("'", "''") + "'";
+            values = values + ",'" + e.NewValues["Equity_TickerSymbol"].ToString().Replace("'", "''") + "'";
         }
         else
         {
-            qty = qty + ",'" + EmptyStr + "'";
+            values = values + ",'" + EmptyStr + "'";
         }
         if (e.NewValues["Equity_Series"] != null)
         {
-            qty = qty + ",'" + e.NewValues["Equity_Series"].ToString().Trim().Replace("'", "''") + "'";
+            values = values + ",'" + e.NewValues["Equity_Series"].ToString().Trim().Replace("'", "''") + "'";
         }
         else
         {
-            qty = qty + ",'" + EmptyStr + "'";
+            values = values + ",'" + EmptyStr + "'";
         }
         if (e.NewValues["Equity_TradingLot"] != null)
         {
-            qty = qty + "," + SqlNumber(e.NewValues["Equity_TradingLot"].ToString());
+            values = values + "," + SqlNumber(e.NewValues["Equity_TradingLot"].ToString());
         }
         else
         {
-            qty = qty + ",0";
+            values = values + ",0";
         }
         if (e.NewValues["Equity_TradingUOM"] != null)
         {
-            qty = qty + ",'" + e.NewValues["Equity_TradingUOM"].ToString().Replace("'", "''") + "'";
+            values = values + ",'" + e.NewValues["Equity_TradingUOM"].ToString().Replace("'", "''") + "'";
         }
         else
         {
-            qty = qty + ",'" + EmptyStr + "'";
+            values = values + ",'" + EmptyStr + "'";
         }
         if (e.NewValues["Equity_DeliveryLot"] != null)
         {
-            qty = qty + ",'" + e.NewValues["Equity_DeliveryLot"].ToString().Replace("'", "''") + "'";
+            values = values + ",'" + e.NewValues["Equity_DeliveryLot"].ToString().Replace("'", "''") + "'";
         }
         else
         {
-            qty = qty + ",'0'";
+            values = values + ",'0'";
         }
         if (e.NewValues["Equity_DeliveryUOM"] != null)
         {
-            qty = qty + ",'" + e.NewValues["Equity_DeliveryUOM"].ToString().Replace("'", "''") + "'";
+            values = values + ",'" + e.NewValues["Equity_DeliveryUOM"].ToString().Replace("'", "''") + "'";
         }
         else
         {
-            qty = qty + ",'" + EmptyStr + "'";
+            values = values + ",'" + EmptyStr + "'";
         }
-        qty = qty + ",1";
+        values = values + ",1";
         if (e.NewValues["Equity_ListingDate"] != null)
         {
-            qty = qty + ",'" + e.NewValues["Equity_ListingDate"].ToString().Replace("'", "''") + "'";
+            values = values + ",'" + e.NewValues["Equity_ListingDate"].ToString().Replace("'", "''") + "'";
         }
         else
         {
-            qty = qty + ",null";
+            values = values + ",null";
         }
         if (e.NewValues["Equity_Group"] != null)
         {
-            qty = qty + ",'" + e.NewValues["Equity_Group"].ToString().Replace("'", "''") + "'";
+            values = values + ",'" + e.NewValues["Equity_Group"].ToString().Replace("'", "''") + "'";
         }
         else
         {
-            qty = qty + ",null";
+            values = values + ",null";
         }
         if (e.NewValues["active"] != null)
         {
-            qty = qty + ",'" + e.NewValues["active"].ToString().Replace("'", "''") + "'";
+            values = values + ",'" + e.NewValues["active"].ToString().Replace("'", "''") + "'";
         }
         else
         {
-            qty = qty + ",null";
+            values = values + ",null";
         }
-        oDBEngine.InsurtFieldValue("Master_Equity", "Equity_ProductID,Equity_ExchSegmentID,Equity_TickerSymbol,Equity_Series,Equity_TradingLot,Equity_TradingUOM,Equity_DeliveryLot,Equity_DeliveryUOM,Equity_QuoteCurrencyID,Equity_ListingDate,Equity_Group,Equity_Stt", qty);
+        oDBEngine.InsurtFieldValue("Master_Equity", "Equity_ProductID,Equity_ExchSegmentID,Equity_TickerSymbol,Equity_Series,Equity_TradingLot,Equity_TradingUOM,Equity_DeliveryLot,Equity_DeliveryUOM,Equity_QuoteCurrencyID,Equity_ListingDate,Equity_Group,Equity_Stt", values);
         e.Cancel = true;
         grdExchDetails.CancelEdit();
         ExchDetails(Id);
@@ -450,95 +450,95 @@ public partial class management_Exch_Product_Details : System.Web.UI.Page
         string vStt = Convert.ToString(e.NewValues["active"]);
         string vStamp = Convert.ToString(e.NewValues["Equity_Stamp"]);
 
-        string qty = "Equity_ProductID=" + Id + ",Equity_ExchSegmentID=" + SqlNumber(exc.ToString());
+        string values = "Equity_ProductID=" + Id + ",Equity_ExchSegmentID=" + SqlNumber(exc.ToString());
         if (e.NewValues["active"] != null)
         {
-            qty = qty + ",Equity_STT='" + vStt.ToString().Replace("'", "''") + "'";
+            values = values + ",Equity_STT='" + vStt.ToString().Replace("'", "''") + "'";
         }
         if (e.NewValues["Equity_Stamp"] != null)
         {
-            qty = qty + ",Equity_Stamp='" + vStamp.ToString().Replace("'", "''") + "'";
+            values = values + ",Equity_Stamp='" + vStamp.ToString().Replace("'", "''") + "'";
         }
         if (e.NewValues["Equity_TickerCode"] != null)
         {
-            qty = qty + ",Equity_TickerCode='" + e.NewValues["Equity_TickerCode"].ToString().Replace("'", "''") + "'";
+            values = values + ",Equity_TickerCode='" + e.NewValues["Equity_TickerCode"].ToString().Replace("'", "''") + "'";
         }
         else
         {
-            qty = qty + ",Equity_TickerCode=null";
+            values = values + ",Equity_TickerCode=null";
         }
         if (e.NewValues["Equity_TickerSymbol"] != null)
         {
-            qty = qty + ",Equity_TickerSymbol='" + e.NewValues["Equity_TickerSymbol"].ToString().Replace("'", "''") + "'";
+            values = values + ",Equity_TickerSymbol='" + e.NewValues["Equity_TickerSymbol"].ToString().Replace("'", "''") + "'";
         }
         else
         {
-            qty = qty + ",Equity_TickerSymbol=null";
+            values = values + ",Equity_TickerSymbol=null";
         }
         if (e.NewValues["Equity_Series"] != null)
         {
-            qty = qty + ",Equity_Series='" + e.NewValues["Equity_Series"].ToString().Trim().Replace("'", "''") + "'";
+            values = values + ",Equity_Series='" + e.NewValues["Equity_Series"].ToString().Trim().Replace("'", "''") + "'";
         }
         else
         {
-            qty = qty + ",Equity_Series=null";
+            values = values + ",Equity_Series=null";
         }
         if (e.NewValues["Equity_TradingLot"] != null)
         {
-            qty = qty + ",Equity_TradingLot=" + SqlNumber(e.NewValues["Equity_TradingLot"].ToString());
+            values = values + ",Equity_TradingLot=" + SqlNumber(e.NewValues["Equity_TradingLot"].ToString());
         }
         else
         {
-            qty = qty + ",Equity_TradingLot=0";
+            values = values + ",Equity_TradingLot=0";
         }
         if (e.NewValues["Equity_TradingUOM"] != null)
         {
-            qty = qty + ",Equity_TradingUOM='" + e.NewValues["Equity_TradingUOM"].ToString().Replace("'", "''") + "'";
+            values = values + ",Equity_TradingUOM='" + e.NewValues["Equity_TradingUOM"].ToString().Replace("'", "''") + "'";
         }
         else
         {
-            qty = qty + ",Equity_TradingUOM=null";
+            values = values + ",Equity_TradingUOM=null";
         }
         if (e.NewValues["Equity_DeliveryLot"] != null)
         {
-            qty = qty + ",Equity_DeliveryLot='" + e.NewValues["Equity_DeliveryLot"].ToString().Replace("'", "''") + "'";
+            values = values + ",Equity_DeliveryLot='" + e.NewValues["Equity_DeliveryLot"].ToString().Replace("'", "''") + "'";
         }
         else
         {
-            qty = qty + ",Equity_DeliveryLot=null";
+            values = values + ",Equity_DeliveryLot=null";
         }
         if (e.NewValues["Equity_DeliveryUOM"] != null)
         {
-            qty = qty + ",Equity_DeliveryUOM='" + e.NewValues["Equity_DeliveryUOM"].ToString().Replace("'", "''") + "'";
+            values = values + ",Equity_DeliveryUOM='" + e.NewValues["Equity_DeliveryUOM"].ToString().Replace("'", "''") + "'";
         }
         else
         {
-            qty = qty + ",Equity_DeliveryUOM=null";
+            values = values + ",Equity_DeliveryUOM=null";
         }
         if (e.NewValues["Equity_ListingDate"] != null)
         {
-            qty = qty + ",Equity_ListingDate='" + e.NewValues["Equity_ListingDate"].ToString().Replace("'", "''") + "'";
+            values = values + ",Equity_ListingDate='" + e.NewValues["Equity_ListingDate"].ToString().Replace("'", "''") + "'";
         }
         else
         {
-            qty = qty + ",Equity_ListingDate=null";
+            values = values + ",Equity_ListingDate=null";
         }
         if (e.NewValues["Equity_Group"] != null)
         {
-            qty = qty + ",Equity_Group='" + e.NewValues["Equity_Group"].ToString().Replace("'", "''") + "'";
+            values = values + ",Equity_Group='" + e.NewValues["Equity_Group"].ToString().Replace("'", "''") + "'";
         }
         else
         {
-            qty = qty + ",Equity_Group=null";
+            values = values + ",Equity_Group=null";
         }
-        oDBEngine.SetFieldValue("Master_Equity", qty, " Equity_SeriesID=" + serid);
+        oDBEngine.SetFieldValue("Master_Equity", values, " Equity_SeriesID=" + serid);
         e.Cancel = true;
         grdExchDetails.CancelEdit();
         ExchDetails(Id);
     }
     protected void grdCropActionDetails_RowInserting(object sender, DevExpress.Web.Data.ASPxDataInsertingEventArgs e)
     {
-        string qty;
+        string values;
         if (e.NewValues["CorpAction_RecordDate"] != null)
         {
             RecordDate = "'" + e.NewValues["CorpAction_RecordDate"].ToString() + "'";
@@ -620,9 +620,9 @@ public partial class management_Exch_Product_Details : System.Web.UI.Page
         {
             Remarks = "";
         }
-        qty = Id.ToString();
-        qty = qty + ",'" + Convert.ToString(e.NewValues["CorpAction_Type"]).Replace("'", "''") + "'," + RecordDate + "," + BCStart + "," + BCEnd + "," + ExDate + "," + NDStart + "," + NDEnd + ",'" + DividendRate.Trim().Replace("'", "''") + "','" + DividendAmount.Trim().Replace("'", "''") + "','" + Ratio.Trim().Replace("'", "''") + "','" + Remarks.Trim().Replace("'", "''") + "'," + Session["userId"].ToString() + ",'" + oDBEngine.GetDate().ToString() + "'";
-        oDBEngine.InsurtFieldValue("Trans_CorporateActions", " CorpAction_ProductSeriesID,CorpAction_Type,CorpAction_RecordDate,CorpAction_BCStart,CorpAction_BCEnd,CorpAction_ExDate,CorpAction_NDStart,CorpAction_NDEnd,CorpAction_DividendRate,CorpAction_DividendAmount,CorpAction_Ratio,CorpAction_Remarks, CorpAction_CreateUser, CorpAction_CreateDateTime", qty);
+        values = Id.ToString();
+        values = values + ",'" + Convert.ToString(e.NewValues["CorpAction_Type"]).Replace("'", "''") + "'," + RecordDate + "," + BCStart + "," + BCEnd + "," + ExDate + "," + NDStart + "," + NDEnd + ",'" + DividendRate.Trim().Replace("'", "''") + "','" + DividendAmount.Trim().Replace("'", "''") + "','" + Ratio.Trim().Replace("'", "''") + "','" + Remarks.Trim().Replace("'", "''") + "'," + Session["userId"].ToString() + ",'" + oDBEngine.GetDate().ToString() + "'";
+        oDBEngine.InsurtFieldValue("Trans_CorporateActions", " CorpAction_ProductSeriesID,CorpAction_Type,CorpAction_RecordDate,CorpAction_BCStart,CorpAction_BCEnd,CorpAction_ExDate,CorpAction_NDStart,CorpAction_NDEnd,CorpAction_DividendRate,CorpAction_DividendAmount,CorpAction_Ratio,CorpAction_Remarks, CorpAction_CreateUser, CorpAction_CreateDateTime", values);
         e.Cancel = true;
         grdCropActionDetails.CancelEdit();
         CropAction(Id);
@@ -737,8 +737,8 @@ public partial class management_Exch_Product_Details : System.Web.UI.Page
         {
             CType = "";
         }
-        string qty = "CorpAction_Type='" + CType.Trim().Replace("'", "''") + "',CorpAction_RecordDate=" + RecordDate + ",CorpAction_BCStart=" + BCStart + ",CorpAction_BCEnd=" + BCEnd + ",CorpAction_ExDate=" + ExDate + ",CorpAction_NDStart=" + NDStart + ",CorpAction_NDEnd=" + NDEnd + ",CorpAction_DividendRate=" + SqlNumber(DividendRate.Trim()) + ",CorpAction_DividendAmount=" + SqlNumber(DividendAmount.Trim()) + ",CorpAction_Ratio='" + Ratio.Trim().Replace("'", "''") + "',CorpAction_Remarks='" + Remarks.Trim().Replace("'", "''") + "',CorpAction_ModifyUser=" + userid + ",CorpAction_ModifyDateTime='" + oDBEngine.GetDate().ToString() + "'";
-        oDBEngine.SetFieldValue("Trans_CorporateActions", qty, "CorpAction_ID=" + vId.ToString());
+        string values = "CorpAction_Type='" + CType.Trim().Replace("'", "''") + "',CorpAction_RecordDate=" + RecordDate + ",CorpAction_BCStart=" + BCStart + ",CorpAction_BCEnd=" + BCEnd + ",CorpAction_ExDate=" + ExDate + ",CorpAction_NDStart=" + NDStart + ",CorpAction_NDEnd=" + NDEnd + ",CorpAction_DividendRate=" + SqlNumber(DividendRate.Trim()) + ",CorpAction_DividendAmount=" + SqlNumber(DividendAmount.Trim()) + ",CorpAction_Ratio='" + Ratio.Trim().Replace("'", "''") + "',CorpAction_Remarks='" + Remarks.Trim().Replace("'", "''") + "',CorpAction_ModifyUser=" + userid + ",CorpAction_ModifyDateTime='" + oDBEngine.GetDate().ToString() + "'";
+        oDBEngine.SetFieldValue("Trans_CorporateActions", values, "CorpAction_ID=" + vId.ToString());
         e.Cancel = true;
         grdCropActionDetails.CancelEdit();
         CropAction(Id);
