@@ -111,7 +111,7 @@ public partial class Management_ModifyClientStatus : System.Web.UI.Page, System.
         GenericExcelExport oGenericExcelExport = new GenericExcelExport();
         oGenericMethod = new GenericMethod();
         string folderPath = "";
-        string strDate = oGenericMethod.GetDate(113).ToString();
+        string strDate = oGenericMethod.GetDate(113);
         string strDateSub = strDate.Replace(":", "");
         strDateSub = strDateSub.Replace(" ", "");
         string FileName = "ClientStatus_" + strDateSub;
@@ -146,7 +146,7 @@ public partial class Management_ModifyClientStatus : System.Web.UI.Page, System.
         String strPara = e.Parameter;
         String[] strStatus = strPara.Split('~');
 
-        if (Convert.ToString(strStatus[0]) == "E")
+        if (strStatus[0] == "E")
         {
             Session["ExecProc"] = ExecProc();
             if (Session["ExecProc"] != null)
@@ -154,7 +154,7 @@ public partial class Management_ModifyClientStatus : System.Web.UI.Page, System.
             else
                 CbpButtons.JSProperties["cpWhichCall"] = "NoData";
         }
-        else if (Convert.ToString(strStatus[0]) == "S")
+        else if (strStatus[0] == "S")
         {
             dtTemp = new DataTable();
             dtTemp = ExecProc();

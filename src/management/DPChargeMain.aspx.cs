@@ -99,8 +99,8 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                 ar2 = Splitedval[Splitedval.Length - 2];
                 ar1 = Splitedval[Splitedval.Length - 1];
                 strval = "0";
-                customerid.Value = ar4.ToString();
-                segid.Value = ar1.ToString();          
+                customerid.Value = ar4;
+                segid.Value = ar1;          
             }
             else
             {
@@ -198,8 +198,8 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                 ar2 = split[split.Length - 2];
                 ar1 = split[split.Length - 1];
                 lbl52.Text = select[0, 0] + "[" + ar3 + "]";
-                customerid.Value = ar3.ToString();
-                segid.Value = ar1.ToString();
+                customerid.Value = ar3;
+                segid.Value = ar1;
 
             }
             else if (split.Length == 5)//added for drilldoen depository
@@ -210,8 +210,8 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                 ar2 = split[split.Length - 2];
                 ar1 = split[split.Length - 1];
                 lbl52.Text = ar3;
-                customerid.Value = ar4.ToString();
-                segid.Value = ar1.ToString();
+                customerid.Value = ar4;
+                segid.Value = ar1;
             }
             else
             {
@@ -225,12 +225,12 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                 ar3 = split[split.Length - 3];
                 ar2 = split[split.Length - 2];
                 ar1 = split[split.Length - 1];
-                type.Value = ar1.ToString();
-                customerid.Value = ar7.ToString();
-                segid.Value = ar5.ToString();
+                type.Value = ar1;
+                customerid.Value = ar7;
+                segid.Value = ar5;
             }
             Session["KeyVal"] = 0;
-            Dateedit.Value = Convert.ToDateTime(DateTime.Today);
+            Dateedit.Value = DateTime.Today;
             lbl54.Text = ar2 + '[' + ar1 + ']';
             ddldeposittype.SelectedIndex = 0;
             ddlchargebasis.SelectedIndex = 0;
@@ -409,7 +409,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                 }
                 if (txtaccopeningcharge.Text != "")
                 {
-                    cmd.Parameters.AddWithValue("@DPChargeMain_ACOP", Convert.ToDecimal(txtaccopeningcharge.Text.ToString()));
+                    cmd.Parameters.AddWithValue("@DPChargeMain_ACOP", Convert.ToDecimal(txtaccopeningcharge.Text));
                 }
                 else
                 {
@@ -417,7 +417,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                 }
                 if (txtdoccharges.Text != "")
                 {
-                    cmd.Parameters.AddWithValue("@DPChargeMain_DOCM", Convert.ToDecimal(txtdoccharges.Text.ToString()));
+                    cmd.Parameters.AddWithValue("@DPChargeMain_DOCM", Convert.ToDecimal(txtdoccharges.Text));
                 }
                 else
                 {
@@ -425,7 +425,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                 }
                 if (txtannualmintchrg.Text != "")
                 {
-                    cmd.Parameters.AddWithValue("@DPChargeMain_AMC", Convert.ToDecimal(txtannualmintchrg.Text.ToString()));
+                    cmd.Parameters.AddWithValue("@DPChargeMain_AMC", Convert.ToDecimal(txtannualmintchrg.Text));
                 }
                 else
                 {
@@ -457,7 +457,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                 }
                 if (txtibic.Text != "")
                 {
-                    cmd.Parameters.AddWithValue("@DPChargeMain_INBK", txtibic.Text.ToString());
+                    cmd.Parameters.AddWithValue("@DPChargeMain_INBK", txtibic.Text);
                 }
                 else
                 {
@@ -497,7 +497,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                 }
                 if (txtsecurityamt.Text != "")
                 {
-                    cmd.Parameters.AddWithValue("@DPChargeMain_SecurityDeposit", txtsecurityamt.Text.ToString());
+                    cmd.Parameters.AddWithValue("@DPChargeMain_SecurityDeposit", txtsecurityamt.Text);
                 }
                 else
                 {
@@ -529,7 +529,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                 }
                 if (txtminbillamt.Text != "")
                 {
-                    cmd.Parameters.AddWithValue("@DPChargeMain_MinBillAmount", txtminbillamt.Text.ToString());
+                    cmd.Parameters.AddWithValue("@DPChargeMain_MinBillAmount", txtminbillamt.Text);
                 }
                 else
                 {
@@ -537,7 +537,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                 }
                 if (txtmaxbillamt.Text != "")
                 {
-                    cmd.Parameters.AddWithValue("@DPChargeMain_MaxBillAmount", txtmaxbillamt.Text.ToString());
+                    cmd.Parameters.AddWithValue("@DPChargeMain_MaxBillAmount", txtmaxbillamt.Text);
                 }
                 else
                 {
@@ -545,7 +545,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                 }
                 if (txtdelaychrate.Text != "")
                 {
-                    cmd.Parameters.AddWithValue("@DPChargeMain_DelayCharge", txtdelaychrate.Text.ToString());
+                    cmd.Parameters.AddWithValue("@DPChargeMain_DelayCharge", txtdelaychrate.Text);
                 }
                 else
                 {
@@ -553,7 +553,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                 }
                 if (txtbillingday.Text != "")
                 {
-                    cmd.Parameters.AddWithValue("@DPChargeMain_BillingDay", txtbillingday.Text.ToString());
+                    cmd.Parameters.AddWithValue("@DPChargeMain_BillingDay", txtbillingday.Text);
                 }
                 else
                 {
@@ -561,7 +561,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                 }
                 if (txtpaymentday.Text != "")
                 {
-                    cmd.Parameters.AddWithValue("@DPChargeMain_PaymentDueDay", txtpaymentday.Text.ToString());
+                    cmd.Parameters.AddWithValue("@DPChargeMain_PaymentDueDay", txtpaymentday.Text);
                 }
                 else
                 {
@@ -574,7 +574,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                 cmd.Parameters.Add(outputIdParam);
                 if (txtKraCharges.Text != "")
                 {
-                    cmd.Parameters.AddWithValue("@DPChargeMain_KraCharges", txtKraCharges.Text.ToString());
+                    cmd.Parameters.AddWithValue("@DPChargeMain_KraCharges", txtKraCharges.Text);
                 }
                 else
                 {
@@ -582,7 +582,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                 }
                 if (TxtMSFee.Text != "")
                 {
-                    cmd.Parameters.AddWithValue("@DPChargeMain_SETT", Convert.ToDecimal(TxtMSFee.Text.ToString()));
+                    cmd.Parameters.AddWithValue("@DPChargeMain_SETT", Convert.ToDecimal(TxtMSFee.Text));
                 }
                 else
                 {
@@ -597,7 +597,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
 
                 if (hddnid.Value != "")
                 {
-                    hdngroupid.Value = hddnid.Value.ToString();
+                    hdngroupid.Value = hddnid.Value;
                     ClientScript.RegisterStartupScript(this.GetType(), "js", "<script>alert(' Please Add DP Charge Detail ')</script>");
                     this.btnSave.Enabled = false;
                 }
@@ -614,7 +614,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
             {
                 if (txtaccopeningcharge.Text != "")
                 {
-                    accopeningcharge = txtaccopeningcharge.Text.ToString();
+                    accopeningcharge = txtaccopeningcharge.Text;
                 }
                 else
                 {
@@ -622,7 +622,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                 }
                 if (txtdoccharges.Text != "")
                 {
-                    doccharges = txtdoccharges.Text.ToString();
+                    doccharges = txtdoccharges.Text;
                 }
                 else
                 {
@@ -630,7 +630,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                 }
                 if (txtannualmintchrg.Text != "")
                 {
-                    annualmintchrg = txtannualmintchrg.Text.ToString();
+                    annualmintchrg = txtannualmintchrg.Text;
                 }
                 else
                 {
@@ -638,7 +638,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                 }
                 if (txtibic.Text != "")
                 {
-                    ibic = txtibic.Text.ToString();
+                    ibic = txtibic.Text;
                 }
                 else
                 {
@@ -646,7 +646,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                 }
                 if (txtsecurityamt.Text != "")
                 {
-                    securityamt = txtsecurityamt.Text.ToString();
+                    securityamt = txtsecurityamt.Text;
                 }
                 else
                 {
@@ -654,7 +654,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                 }
                 if (txtminbillamt.Text != "")
                 {
-                    minbillamt = txtminbillamt.Text.ToString();
+                    minbillamt = txtminbillamt.Text;
                 }
                 else
                 {
@@ -662,7 +662,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                 }
                 if (txtmaxbillamt.Text != "")
                 {
-                    maxbillam = txtmaxbillamt.Text.ToString();
+                    maxbillam = txtmaxbillamt.Text;
                 }
                 else
                 {
@@ -670,7 +670,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                 }
                 if (txtbillingday.Text != "")
                 {
-                    billingday = txtbillingday.Text.ToString();
+                    billingday = txtbillingday.Text;
                 }
                 else
                 {
@@ -678,7 +678,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                 }
                 if (txtpaymentday.Text != "")
                 {
-                    paymentday = txtpaymentday.Text.ToString();
+                    paymentday = txtpaymentday.Text;
                 }
                 else
                 {
@@ -686,7 +686,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                 }
                 if (txtdelaychrate.Text != "")
                 {
-                    delaychrate = txtdelaychrate.Text.ToString();
+                    delaychrate = txtdelaychrate.Text;
                 }
                 else
                 {
@@ -694,7 +694,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                 }
                 if (txtKraCharges.Text != "")
                 {
-                    KraCharges = txtKraCharges.Text.ToString();
+                    KraCharges = txtKraCharges.Text;
                 }
                 else
                 {
@@ -703,7 +703,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                 decimal MF = 0;
                 if (TxtMSFee.Text != "")
                 {
-                    MF = Convert.ToDecimal(TxtMSFee.Text.ToString());
+                    MF = Convert.ToDecimal(TxtMSFee.Text);
 
                 }
                 else
@@ -756,8 +756,8 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                     cmd.CommandType = CommandType.StoredProcedure;
                     SqlParameter outputIdParam = new SqlParameter("@ResultId", System.Data.SqlDbType.BigInt);
                     outputIdParam.Direction = ParameterDirection.Output;
-                    cmd.Parameters.AddWithValue("@DPChargeMain_BenAcGrpID", customerid.Value.ToString());
-                    cmd.Parameters.AddWithValue("@DPChargeMain_DPID", segid.Value.ToString());
+                    cmd.Parameters.AddWithValue("@DPChargeMain_BenAcGrpID", customerid.Value);
+                    cmd.Parameters.AddWithValue("@DPChargeMain_DPID", segid.Value);
                     if (Dateedit.Value != null)
                     {
                         cmd.Parameters.AddWithValue("@DPChargeMain_DateFrom", Dateedit.Value);
@@ -768,7 +768,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                     }
                     if (txtaccopeningcharge.Text != "")
                     {
-                        cmd.Parameters.AddWithValue("@DPChargeMain_ACOP", Convert.ToDecimal(txtaccopeningcharge.Text.ToString()));
+                        cmd.Parameters.AddWithValue("@DPChargeMain_ACOP", Convert.ToDecimal(txtaccopeningcharge.Text));
                     }
                     else
                     {
@@ -776,7 +776,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                     }
                     if (txtdoccharges.Text != "")
                     {
-                        cmd.Parameters.AddWithValue("@DPChargeMain_DOCM", Convert.ToDecimal(txtdoccharges.Text.ToString()));
+                        cmd.Parameters.AddWithValue("@DPChargeMain_DOCM", Convert.ToDecimal(txtdoccharges.Text));
                     }
                     else
                     {
@@ -784,7 +784,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                     }
                     if (txtannualmintchrg.Text != "")
                     {
-                        cmd.Parameters.AddWithValue("@DPChargeMain_AMC", Convert.ToDecimal(txtannualmintchrg.Text.ToString()));
+                        cmd.Parameters.AddWithValue("@DPChargeMain_AMC", Convert.ToDecimal(txtannualmintchrg.Text));
                     }
                     else
                     {
@@ -816,7 +816,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                     }
                     if (txtibic.Text != "")
                     {
-                        cmd.Parameters.AddWithValue("@DPChargeMain_INBK", txtibic.Text.ToString());
+                        cmd.Parameters.AddWithValue("@DPChargeMain_INBK", txtibic.Text);
                     }
                     else
                     {
@@ -856,7 +856,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                     }
                     if (txtsecurityamt.Text != "")
                     {
-                        cmd.Parameters.AddWithValue("@DPChargeMain_SecurityDeposit", txtsecurityamt.Text.ToString());
+                        cmd.Parameters.AddWithValue("@DPChargeMain_SecurityDeposit", txtsecurityamt.Text);
                     }
                     else
                     {
@@ -888,7 +888,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                     }
                     if (txtminbillamt.Text != "")
                     {
-                        cmd.Parameters.AddWithValue("@DPChargeMain_MinBillAmount", txtminbillamt.Text.ToString());
+                        cmd.Parameters.AddWithValue("@DPChargeMain_MinBillAmount", txtminbillamt.Text);
                     }
                     else
                     {
@@ -896,7 +896,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                     }
                     if (txtmaxbillamt.Text != "")
                     {
-                        cmd.Parameters.AddWithValue("@DPChargeMain_MaxBillAmount", txtmaxbillamt.Text.ToString());
+                        cmd.Parameters.AddWithValue("@DPChargeMain_MaxBillAmount", txtmaxbillamt.Text);
                     }
                     else
                     {
@@ -904,7 +904,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                     }
                     if (txtdelaychrate.Text != "")
                     {
-                        cmd.Parameters.AddWithValue("@DPChargeMain_DelayCharge", txtdelaychrate.Text.ToString());
+                        cmd.Parameters.AddWithValue("@DPChargeMain_DelayCharge", txtdelaychrate.Text);
                     }
                     else
                     {
@@ -912,7 +912,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                     }
                     if (txtbillingday.Text != "")
                     {
-                        cmd.Parameters.AddWithValue("@DPChargeMain_BillingDay", txtbillingday.Text.ToString());
+                        cmd.Parameters.AddWithValue("@DPChargeMain_BillingDay", txtbillingday.Text);
                     }
                     else
                     {
@@ -920,7 +920,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                     }
                     if (txtpaymentday.Text != "")
                     {
-                        cmd.Parameters.AddWithValue("@DPChargeMain_PaymentDueDay", txtpaymentday.Text.ToString());
+                        cmd.Parameters.AddWithValue("@DPChargeMain_PaymentDueDay", txtpaymentday.Text);
                     }
                     else
                     {
@@ -932,7 +932,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                     cmd.Parameters.Add(outputIdParam);
                     if (txtKraCharges.Text != "")
                     {
-                        cmd.Parameters.AddWithValue("@DPChargeMain_KraCharges", txtKraCharges.Text.ToString());
+                        cmd.Parameters.AddWithValue("@DPChargeMain_KraCharges", txtKraCharges.Text);
                     }
                     else
                     {
@@ -940,7 +940,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
                     }
                     if (TxtMSFee.Text != "")
                     {
-                        cmd.Parameters.AddWithValue("@DPChargeMain_SETT", Convert.ToDecimal(TxtMSFee.Text.ToString()));
+                        cmd.Parameters.AddWithValue("@DPChargeMain_SETT", Convert.ToDecimal(TxtMSFee.Text));
                     }
                     else
                     {
@@ -955,7 +955,7 @@ public partial class management_DPChargeMain : System.Web.UI.Page
 
                     if (hddnid.Value != "")
                     {
-                        hdngroupid.Value = hddnid.Value.ToString();
+                        hdngroupid.Value = hddnid.Value;
                         ClientScript.RegisterStartupScript(this.GetType(), "js", "<script>alert('Please Add DP Charge Detail')</script>");
                         this.btnSave.Enabled = false;
                     }

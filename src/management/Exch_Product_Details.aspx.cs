@@ -168,7 +168,7 @@ public partial class management_Exch_Product_Details : System.Web.UI.Page
         InputType[2] = "I";
 
         InputValue[0] = "SelIndexMember";
-        InputValue[1] = Id.ToString();
+        InputValue[1] = Id;
         if (Session["userlastsegment"] != null)
         {
             if (Session["userlastsegment"].ToString() != "")
@@ -206,7 +206,7 @@ public partial class management_Exch_Product_Details : System.Web.UI.Page
         InputType[2] = "I";
 
         InputValue[0] = "SelIssuedCapital";
-        InputValue[1] = Id.ToString();
+        InputValue[1] = Id;
         if (Session["userlastsegment"] != null)
         {
             if (Session["userlastsegment"].ToString() != "")
@@ -244,7 +244,7 @@ public partial class management_Exch_Product_Details : System.Web.UI.Page
         InputType[2] = "I";
 
         InputValue[0] = "SelCropAction";
-        InputValue[1] = Id.ToString();
+        InputValue[1] = Id;
         InputValue[2] = Session["ExchangeSegmentID"].ToString();
 
         DataTable dtExchDetails = SQLProcedures.SelectProcedureArr("SP_EQTY_NEW", InputName, InputType, InputValue);
@@ -267,7 +267,7 @@ public partial class management_Exch_Product_Details : System.Web.UI.Page
         InputType[2] = "I";
 
         InputValue[0] = "SelExchange";
-        InputValue[1] = Id.ToString();
+        InputValue[1] = Id;
         if (Session["userlastsegment"] != null)
         {
             if (Session["userlastsegment"].ToString() != "")
@@ -328,7 +328,7 @@ public partial class management_Exch_Product_Details : System.Web.UI.Page
         InputType[4] = "V";
 
         InputValue[0] = "SelDailyStatistics";
-        InputValue[1] = Id.ToString();
+        InputValue[1] = Id;
         if (Session["userlastsegment"] != null)
         {
             if (Session["userlastsegment"].ToString() != "")
@@ -344,15 +344,15 @@ public partial class management_Exch_Product_Details : System.Web.UI.Page
         {
             InputValue[2] = "0";
         }
-        InputValue[3] = FromDt.ToString();
-        InputValue[4] = ToDt.ToString();
+        InputValue[3] = FromDt;
+        InputValue[4] = ToDt;
 
         DataTable dtExchDetails = SQLProcedures.SelectProcedureArr("SP_EQTY_NEW", InputName, InputType, InputValue);
 
         if (dtExchDetails.Rows.Count > 0)
         {
             imgBtnCharts.Style["display"] = "";
-            imgBtnCharts.Attributes.Add("OnClick", "OnMoreInfoClick('" + Id + "','" + FromDt.ToString() + "','" + ToDt.ToString() + "')");
+            imgBtnCharts.Attributes.Add("OnClick", "OnMoreInfoClick('" + Id + "','" + FromDt + "','" + ToDt + "')");
             grdDailyStatDetails.DataSource = dtExchDetails;
             grdDailyStatDetails.DataBind();
         }
@@ -362,9 +362,9 @@ public partial class management_Exch_Product_Details : System.Web.UI.Page
         string EmptyStr = "";
         string exc = e.NewValues["Exchange_ShortName"].ToString();
         string values;
-        values = Id.ToString();
+        values = Id;
 
-        values = values + "," + SqlNumber(exc.ToString());
+        values = values + "," + SqlNumber(exc);
         if (e.NewValues["Equity_TickerSymbol"] != null)
         {
             values = values + ",'" + e.NewValues["Equity_TickerSymbol"].ToString().Replace("'", "''") + "'";
@@ -450,14 +450,14 @@ public partial class management_Exch_Product_Details : System.Web.UI.Page
         string vStt = Convert.ToString(e.NewValues["active"]);
         string vStamp = Convert.ToString(e.NewValues["Equity_Stamp"]);
 
-        string values = "Equity_ProductID=" + Id + ",Equity_ExchSegmentID=" + SqlNumber(exc.ToString());
+        string values = "Equity_ProductID=" + Id + ",Equity_ExchSegmentID=" + SqlNumber(exc);
         if (e.NewValues["active"] != null)
         {
-            values = values + ",Equity_STT='" + vStt.ToString().Replace("'", "''") + "'";
+            values = values + ",Equity_STT='" + vStt.Replace("'", "''") + "'";
         }
         if (e.NewValues["Equity_Stamp"] != null)
         {
-            values = values + ",Equity_Stamp='" + vStamp.ToString().Replace("'", "''") + "'";
+            values = values + ",Equity_Stamp='" + vStamp.Replace("'", "''") + "'";
         }
         if (e.NewValues["Equity_TickerCode"] != null)
         {
@@ -620,7 +620,7 @@ public partial class management_Exch_Product_Details : System.Web.UI.Page
         {
             Remarks = "";
         }
-        values = Id.ToString();
+        values = Id;
         values = values + ",'" + Convert.ToString(e.NewValues["CorpAction_Type"]).Replace("'", "''") + "'," + RecordDate + "," + BCStart + "," + BCEnd + "," + ExDate + "," + NDStart + "," + NDEnd + ",'" + DividendRate.Trim().Replace("'", "''") + "','" + DividendAmount.Trim().Replace("'", "''") + "','" + Ratio.Trim().Replace("'", "''") + "','" + Remarks.Trim().Replace("'", "''") + "'," + Session["userId"].ToString() + ",'" + oDBEngine.GetDate().ToString() + "'";
         oDBEngine.InsurtFieldValue("Trans_CorporateActions", " CorpAction_ProductSeriesID,CorpAction_Type,CorpAction_RecordDate,CorpAction_BCStart,CorpAction_BCEnd,CorpAction_ExDate,CorpAction_NDStart,CorpAction_NDEnd,CorpAction_DividendRate,CorpAction_DividendAmount,CorpAction_Ratio,CorpAction_Remarks, CorpAction_CreateUser, CorpAction_CreateDateTime", values);
         e.Cancel = true;
@@ -738,7 +738,7 @@ public partial class management_Exch_Product_Details : System.Web.UI.Page
             CType = "";
         }
         string values = "CorpAction_Type='" + CType.Trim().Replace("'", "''") + "',CorpAction_RecordDate=" + RecordDate + ",CorpAction_BCStart=" + BCStart + ",CorpAction_BCEnd=" + BCEnd + ",CorpAction_ExDate=" + ExDate + ",CorpAction_NDStart=" + NDStart + ",CorpAction_NDEnd=" + NDEnd + ",CorpAction_DividendRate=" + SqlNumber(DividendRate.Trim()) + ",CorpAction_DividendAmount=" + SqlNumber(DividendAmount.Trim()) + ",CorpAction_Ratio='" + Ratio.Trim().Replace("'", "''") + "',CorpAction_Remarks='" + Remarks.Trim().Replace("'", "''") + "',CorpAction_ModifyUser=" + userid + ",CorpAction_ModifyDateTime='" + oDBEngine.GetDate().ToString() + "'";
-        oDBEngine.SetFieldValue("Trans_CorporateActions", values, "CorpAction_ID=" + vId.ToString());
+        oDBEngine.SetFieldValue("Trans_CorporateActions", values, "CorpAction_ID=" + vId);
         e.Cancel = true;
         grdCropActionDetails.CancelEdit();
         CropAction(Id);

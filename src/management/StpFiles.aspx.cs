@@ -78,11 +78,11 @@ public partial class management_StpFiles : System.Web.UI.Page
     {
         if (rdClientAll.Checked == true)
         {
-            if (ddlType.SelectedItem.Value.ToString() == "0")//FT-ISO15022
+            if (ddlType.SelectedItem.Value == "0")//FT-ISO15022
             {
                 dtcontract = oDBEngine.GetDataTable("Trans_ContractNotes,TBL_MASTER_CONTACT", " distinct ContractNotes_CustomerID,ContractNotes_Number,(isnull(rtrim(cnt_firstName),'')+isnull(rtrim(cnt_middleName),'')+isnull(rtrim(cnt_lastName),'')) AS CLIENTNAME,isnull(rtrim(cnt_UCC),'') AS UCC,case when ContractNotes_StpGenerateDateTime is null then null else convert(VARCHAR(20),ContractNotes_StpGenerateDateTime,100) end as StpGenerateDateTime,case when ContractNotes_StpType='N' then 'NSEiT' when ContractNotes_StpType='F' then 'FT-ISO15022' ELSE 'STeADY' END AS StpType", " ContractNotes_SettlementNumber='" + Session["LastSettNo"].ToString().Substring(0, 7) + "' and ContractNotes_SettlementType='" + Session["LastSettNo"].ToString().Substring(7, 1) + "' and cnt_internalid=ContractNotes_CustomerID and  ContractNotes_CompanyID='" + Session["LastCompany"].ToString() + "' and ContractNotes_SegmentID='" + Convert.ToInt32(Session["usersegid"].ToString()) + "' AND cnt_stpprovider='F' and ContractNotes_Status is null", "ContractNotes_CustomerID");
             }
-            else if (ddlType.SelectedItem.Value.ToString() == "1")//NSEiT
+            else if (ddlType.SelectedItem.Value == "1")//NSEiT
             {
                 dtcontract = oDBEngine.GetDataTable("Trans_ContractNotes,TBL_MASTER_CONTACT", " distinct ContractNotes_CustomerID,ContractNotes_Number,(isnull(rtrim(cnt_firstName),'')+isnull(rtrim(cnt_middleName),'')+isnull(rtrim(cnt_lastName),'')) AS CLIENTNAME,isnull(rtrim(cnt_UCC),'') AS UCC,case when ContractNotes_StpGenerateDateTime is null then null else convert(VARCHAR(20),ContractNotes_StpGenerateDateTime,100) end as StpGenerateDateTime,case when ContractNotes_StpType='N' then 'NSEiT' when ContractNotes_StpType='F' then 'FT-ISO15022' ELSE 'STeADY' END AS StpType", " ContractNotes_SettlementNumber='" + Session["LastSettNo"].ToString().Substring(0, 7) + "' and ContractNotes_SettlementType='" + Session["LastSettNo"].ToString().Substring(7, 1) + "' and cnt_internalid=ContractNotes_CustomerID and  ContractNotes_CompanyID='" + Session["LastCompany"].ToString() + "' and ContractNotes_SegmentID='" + Convert.ToInt32(Session["usersegid"].ToString()) + "' AND cnt_stpprovider='N' and ContractNotes_Status is null", "ContractNotes_CustomerID");
             }
@@ -137,7 +137,7 @@ public partial class management_StpFiles : System.Web.UI.Page
     }
     protected void btnGenerate_Click(object sender, EventArgs e)
     {
-        if (ddlType.SelectedItem.Value.ToString() == "1")//nsei
+        if (ddlType.SelectedItem.Value == "1")//nsei
         {
             chkNSEiT();
         }
@@ -197,7 +197,7 @@ public partial class management_StpFiles : System.Web.UI.Page
             if (ischecked)
             {
                 dr = dtsp.NewRow();
-                newvalue = lblcustomerid.Text.ToString();
+                newvalue = lblcustomerid.Text;
                 if (oldvalue == null)
                 {
                     cntrn = lblContractNotes_Number.Text;
@@ -240,7 +240,7 @@ public partial class management_StpFiles : System.Web.UI.Page
                     cmd.Parameters.AddWithValue("@SEGMENT", Convert.ToInt32(Session["usersegid"].ToString()));
                     cmd.Parameters.AddWithValue("@COMPANYTID", Session["LastCompany"].ToString());
                     cmd.Parameters.AddWithValue("@SETTNO", Session["LastSettNo"].ToString());
-                    cmd.Parameters.AddWithValue("@EXPORTTYPE", ddlType.SelectedItem.Value.ToString());
+                    cmd.Parameters.AddWithValue("@EXPORTTYPE", ddlType.SelectedItem.Value);
                     cmd.Parameters.AddWithValue("@CNTRNO", dtsp.Rows[i]["CNTRNO"].ToString());
                     cmd.Parameters.AddWithValue("@CLIENT", dtsp.Rows[i]["CLIENT"].ToString());
                     cmd.Parameters.AddWithValue("@FINYEAR", HttpContext.Current.Session["LastFinYear"]);
@@ -253,11 +253,11 @@ public partial class management_StpFiles : System.Web.UI.Page
                         if (ds.Tables[0].Rows.Count > 0)
                         {
                             ViewState["dataset"] = ds;
-                            if (ddlType.SelectedItem.Value.ToString() == "1")//nsei
+                            if (ddlType.SelectedItem.Value == "1")//nsei
                             {
                                 createfilesNSEiT();
                             }
-                            else if (ddlType.SelectedItem.Value.ToString() == "0")//ftiso
+                            else if (ddlType.SelectedItem.Value == "0")//ftiso
                             {
                                 createfilesFTISO15022();
                             }
@@ -278,7 +278,7 @@ public partial class management_StpFiles : System.Web.UI.Page
         {
 
             savefilepath = "ExportFiles/STPFILES/" + ds.Tables[0].Rows[0]["FILENAME1"].ToString() + "_" + ds.Tables[0].Rows[0]["FILEDATE"].ToString();
-            filespath = Server.MapPath("../ExportFiles/STPFILES/Files_FTISO15022_" + Convert.ToInt32(Session["userid"].ToString()) + "_" + StrDateTime.ToString() + "/") + ds.Tables[0].Rows[0]["FILENAME1"].ToString() + "_" + ds.Tables[0].Rows[0]["FILEDATE"].ToString() + ".txt";
+            filespath = Server.MapPath("../ExportFiles/STPFILES/Files_FTISO15022_" + Convert.ToInt32(Session["userid"].ToString()) + "_" + StrDateTime + "/") + ds.Tables[0].Rows[0]["FILENAME1"].ToString() + "_" + ds.Tables[0].Rows[0]["FILEDATE"].ToString() + ".txt";
             if (!System.IO.Directory.Exists(Server.MapPath("../ExportFiles")))
             {
                 System.IO.Directory.CreateDirectory(Server.MapPath("../ExportFiles"));
@@ -287,11 +287,11 @@ public partial class management_StpFiles : System.Web.UI.Page
             {
                 System.IO.Directory.CreateDirectory(Server.MapPath("../ExportFiles/STPFILES"));
             }
-            if (!System.IO.Directory.Exists(Server.MapPath("../ExportFiles/STPFILES/Files_FTISO15022_" + Convert.ToInt32(Session["userid"].ToString()) + "_" + StrDateTime.ToString())))
+            if (!System.IO.Directory.Exists(Server.MapPath("../ExportFiles/STPFILES/Files_FTISO15022_" + Convert.ToInt32(Session["userid"].ToString()) + "_" + StrDateTime)))
             {
-                System.IO.Directory.CreateDirectory(Server.MapPath("../ExportFiles/STPFILES/Files_FTISO15022_" + Convert.ToInt32(Session["userid"].ToString()) + "_" + StrDateTime.ToString()));
+                System.IO.Directory.CreateDirectory(Server.MapPath("../ExportFiles/STPFILES/Files_FTISO15022_" + Convert.ToInt32(Session["userid"].ToString()) + "_" + StrDateTime));
             }
-            this.ViewState["filespath"] = Server.MapPath("../ExportFiles/STPFILES/Files_FTISO15022_" + Convert.ToInt32(Session["userid"].ToString()) + "_" + StrDateTime.ToString());
+            this.ViewState["filespath"] = Server.MapPath("../ExportFiles/STPFILES/Files_FTISO15022_" + Convert.ToInt32(Session["userid"].ToString()) + "_" + StrDateTime);
             using (StreamWriter writer = new StreamWriter(filespath, false))
             {
 
@@ -342,7 +342,7 @@ public partial class management_StpFiles : System.Web.UI.Page
         {
 
             savefilepath = "ExportFiles/STPFILES/" + ds.Tables[0].Rows[0]["FILENAME1"].ToString() + "_" + ds.Tables[0].Rows[0]["FILEDATE"].ToString();
-            filespath = Server.MapPath("../ExportFiles/STPFILES/Files_STeADY_" + Convert.ToInt32(Session["userid"].ToString()) + "_" + StrDateTime.ToString() + "/") + ds.Tables[0].Rows[0]["FILENAME1"].ToString() + "_" + ds.Tables[0].Rows[0]["FILEDATE"].ToString() + ".txt";
+            filespath = Server.MapPath("../ExportFiles/STPFILES/Files_STeADY_" + Convert.ToInt32(Session["userid"].ToString()) + "_" + StrDateTime + "/") + ds.Tables[0].Rows[0]["FILENAME1"].ToString() + "_" + ds.Tables[0].Rows[0]["FILEDATE"].ToString() + ".txt";
             if (!System.IO.Directory.Exists(Server.MapPath("../ExportFiles")))
             {
                 System.IO.Directory.CreateDirectory(Server.MapPath("../ExportFiles"));
@@ -351,11 +351,11 @@ public partial class management_StpFiles : System.Web.UI.Page
             {
                 System.IO.Directory.CreateDirectory(Server.MapPath("../ExportFiles/STPFILES"));
             }
-            if (!System.IO.Directory.Exists(Server.MapPath("../ExportFiles/STPFILES/Files_STeADY_" + Convert.ToInt32(Session["userid"].ToString()) + "_" + StrDateTime.ToString())))
+            if (!System.IO.Directory.Exists(Server.MapPath("../ExportFiles/STPFILES/Files_STeADY_" + Convert.ToInt32(Session["userid"].ToString()) + "_" + StrDateTime)))
             {
-                System.IO.Directory.CreateDirectory(Server.MapPath("../ExportFiles/STPFILES/Files_STeADY_" + Convert.ToInt32(Session["userid"].ToString()) + "_" + StrDateTime.ToString()));
+                System.IO.Directory.CreateDirectory(Server.MapPath("../ExportFiles/STPFILES/Files_STeADY_" + Convert.ToInt32(Session["userid"].ToString()) + "_" + StrDateTime));
             }
-            this.ViewState["filespath"] = Server.MapPath("../ExportFiles/STPFILES/Files_STeADY_" + Convert.ToInt32(Session["userid"].ToString()) + "_" + StrDateTime.ToString());
+            this.ViewState["filespath"] = Server.MapPath("../ExportFiles/STPFILES/Files_STeADY_" + Convert.ToInt32(Session["userid"].ToString()) + "_" + StrDateTime);
             using (StreamWriter writer = new StreamWriter(filespath, false))
             {
                 for (int t = 1; t < ds.Tables.Count; t++)
@@ -404,7 +404,7 @@ public partial class management_StpFiles : System.Web.UI.Page
         {
 
             savefilepath = "ExportFiles/STPFILES/" + ds.Tables[0].Rows[0]["FILENAME1"].ToString() + "_" + ds.Tables[0].Rows[0]["FILEDATE"].ToString();
-            filespath = Server.MapPath("../ExportFiles/STPFILES/Files_NSEiT_" + Convert.ToInt32(Session["userid"].ToString()) + "_" + StrDateTime.ToString() + "/") + ds.Tables[0].Rows[0]["FILENAME1"].ToString() + "_" + ds.Tables[0].Rows[0]["FILEDATE"].ToString() + ".CSV";
+            filespath = Server.MapPath("../ExportFiles/STPFILES/Files_NSEiT_" + Convert.ToInt32(Session["userid"].ToString()) + "_" + StrDateTime + "/") + ds.Tables[0].Rows[0]["FILENAME1"].ToString() + "_" + ds.Tables[0].Rows[0]["FILEDATE"].ToString() + ".CSV";
             if (!System.IO.Directory.Exists(Server.MapPath("../ExportFiles")))
             {
                 System.IO.Directory.CreateDirectory(Server.MapPath("../ExportFiles"));
@@ -413,11 +413,11 @@ public partial class management_StpFiles : System.Web.UI.Page
             {
                 System.IO.Directory.CreateDirectory(Server.MapPath("../ExportFiles/STPFILES"));
             }
-            if (!System.IO.Directory.Exists(Server.MapPath("../ExportFiles/STPFILES/Files_NSEiT_" + Convert.ToInt32(Session["userid"].ToString()) + "_" + StrDateTime.ToString())))
+            if (!System.IO.Directory.Exists(Server.MapPath("../ExportFiles/STPFILES/Files_NSEiT_" + Convert.ToInt32(Session["userid"].ToString()) + "_" + StrDateTime)))
             {
-                System.IO.Directory.CreateDirectory(Server.MapPath("../ExportFiles/STPFILES/Files_NSEiT_" + Convert.ToInt32(Session["userid"].ToString()) + "_" + StrDateTime.ToString()));
+                System.IO.Directory.CreateDirectory(Server.MapPath("../ExportFiles/STPFILES/Files_NSEiT_" + Convert.ToInt32(Session["userid"].ToString()) + "_" + StrDateTime));
             }
-            this.ViewState["filespath"] = Server.MapPath("../ExportFiles/STPFILES/Files_NSEiT_" + Convert.ToInt32(Session["userid"].ToString()) + "_" + StrDateTime.ToString());
+            this.ViewState["filespath"] = Server.MapPath("../ExportFiles/STPFILES/Files_NSEiT_" + Convert.ToInt32(Session["userid"].ToString()) + "_" + StrDateTime);
             int linenumber = 1;
             using (StreamWriter writer = new StreamWriter(filespath, false))
             {
@@ -474,20 +474,20 @@ public partial class management_StpFiles : System.Web.UI.Page
     {
         
         string value = null;
-        if (ddlType.SelectedItem.Value.ToString() == "0")//ftiso
+        if (ddlType.SelectedItem.Value == "0")//ftiso
         {
             value = "FTISO15022_";
         }
-        else if (ddlType.SelectedItem.Value.ToString() == "1")//nsei
+        else if (ddlType.SelectedItem.Value == "1")//nsei
         {
             value = "NSEiT_";
         }
-        else if (ddlType.SelectedItem.Value.ToString() == "2")//steady
+        else if (ddlType.SelectedItem.Value == "2")//steady
         {
             value = "STeADY_";
         }
         string sPath = Server.MapPath("../ExportFiles/STPFILES/");
-        string zipname= "Files_" + value + Convert.ToInt32(Session["userid"].ToString()) + "_" + StrDateTime.ToString();
+        string zipname= "Files_" + value + Convert.ToInt32(Session["userid"].ToString()) + "_" + StrDateTime;
         string chkfilepath = sPath + zipname;
 
 
@@ -542,7 +542,7 @@ public partial class management_StpFiles : System.Web.UI.Page
             lblContractNotes_Number = (Label)grdrow.FindControl("lblContractNotes_Number");
             if (ischecked)
             {
-                oDBEngine.SetFieldValue("Trans_ContractNotes", "ContractNotes_StpType=case when '" + ddlType.SelectedItem.Value.ToString() + "'='0' then 'F' when '" + ddlType.SelectedItem.Value.ToString() + "'='2' then 'S' else 'N' END,ContractNotes_StpGeneratedBy='" + HttpContext.Current.Session["userid"] + "',ContractNotes_StpGenerateDateTime='" + oDBEngine.GetDate().ToString() + "'", " contractnotes_number='" + lblContractNotes_Number.Text.ToString().Trim() + "' and contractnotes_CUSTOMERID='" + lblcustomerid.Text.ToString().Trim() + "' and contractnotes_SETTLEMENTNUMBER='" + Session["LastSettNo"].ToString().Substring(0, 7) + "' and contractnotes_SETTLEMENTTYPE='" + Session["LastSettNo"].ToString().Substring(7, 1) + "' AND contractnotes_FINYEAR='" + HttpContext.Current.Session["LastFinYear"] + "' and contractnotes_SEGMENTID='" + Convert.ToInt32(Session["usersegid"].ToString()) + "' and  contractnotes_COMPANYID='" + Session["LastCompany"].ToString() + "'");
+                oDBEngine.SetFieldValue("Trans_ContractNotes", "ContractNotes_StpType=case when '" + ddlType.SelectedItem.Value + "'='0' then 'F' when '" + ddlType.SelectedItem.Value + "'='2' then 'S' else 'N' END,ContractNotes_StpGeneratedBy='" + HttpContext.Current.Session["userid"] + "',ContractNotes_StpGenerateDateTime='" + oDBEngine.GetDate().ToString() + "'", " contractnotes_number='" + lblContractNotes_Number.Text.Trim() + "' and contractnotes_CUSTOMERID='" + lblcustomerid.Text.Trim() + "' and contractnotes_SETTLEMENTNUMBER='" + Session["LastSettNo"].ToString().Substring(0, 7) + "' and contractnotes_SETTLEMENTTYPE='" + Session["LastSettNo"].ToString().Substring(7, 1) + "' AND contractnotes_FINYEAR='" + HttpContext.Current.Session["LastFinYear"] + "' and contractnotes_SEGMENTID='" + Convert.ToInt32(Session["usersegid"].ToString()) + "' and  contractnotes_COMPANYID='" + Session["LastCompany"].ToString() + "'");
             }
         }
     }
