@@ -8,7 +8,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using DataAccessLayer;
 using BusinessLogicLayer;
-using System.Configuration;
 using System.Data.SqlClient;
 using DevExpress.Web.ASPxGridView;
 using DevExpress.Web.ASPxPopupControl;
