@@ -1,6 +1,6 @@
 using Xunit;
 
-// The build issue: the site starts and its plain pages open.
+// The site starts and its plain pages open.
 public class SiteTests
 {
     [Fact]
